@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+//This is attached to the Critter. CritterType decides
+//the stats of the critter
+public class Critter : MapEntity
+{
+	public const float ATTACK_DELAY = 10.0f;
+     private CritterSaveData mCritterSaveData;
+	
+	public Critter()
+    {        
+    }
+
+	public float QueenDmg
+	{
+		get
+		{
+			return mCritterSaveData.mQueenDmgPerSec;
+		}
+		set
+		{
+			mCritterSaveData.mQueenDmgPerSec = value;
+		}
+	}
+	
+	public float HoneyDamage
+	{
+		get
+		{
+			return mCritterSaveData.mHoneyDmgPerSec;
+		}
+		set
+		{
+			mCritterSaveData.mHoneyDmgPerSec = value;
+		}
+	}
+	
+	public float HiveDamage
+	{
+		get
+		{
+			return mCritterSaveData.mHiveDmgPerSec;
+		}
+		set
+		{
+			mCritterSaveData.mHiveDmgPerSec = value;
+		}
+	}
+	
+	public int Health
+	{
+		get
+		{
+			return mCritterSaveData.mHealth;
+		}
+		set
+		{
+			mCritterSaveData.mHealth = value;
+		}
+	}
+	
+	public float HoneyMaximum
+	{
+		get
+		{
+			return mCritterSaveData.mHoneyMax;
+		}
+		
+		set
+		{
+			mCritterSaveData.mHoneyMax = value;
+		}
+	}
+	
+	public CritterType Type
+	{
+		get
+		{
+			return mCritterSaveData.mType;
+		}
+		set
+		{
+			mCritterSaveData.mType = value;
+		}
+	}
+	
+    public override void Awake()
+    {
+        base.Awake();
+         
+        mCritterSaveData = new CritterSaveData();
+        mData = mCritterSaveData;
+
+        Graphic = gameObject;
+    }
+	
+	// Update is called once per frame
+	public override void Update()
+    {
+        base.Update();
+	}
+	
+	public override void OnMouseUpAsButton()
+    {
+        if(SelectionManager.GetInstance().TakeFocus(this))
+        {
+            base.OnMouseUpAsButton();
+        }
+    }
+	
+	//Finds an appropriate target
+	public Hive ChooseTarget()
+	{
+		int temp = 0;
+		
+		List<Hive> list = null;
+		if(Type == CritterType.CT_BEETLE)
+		{
+			list = World.GetInstance().GetHivesWithoutBeetleStrip();
+		}
+		else
+		{
+			list = World.GetInstance().GetUnInvadedHives();
+		}
+
+		if(list.Count <= 0)
+		{
+			return null;
+		}
+		
+		temp = UnityEngine.Random.Range(0, list.Count);
+
+		return list[temp];
+	}
+	
+	//sets a critter's inital stats
+	public void SetStats(CritterType type)
+	{
+		Type = type; 
+		
+		switch(type)
+		{
+		case CritterType.CT_MITE:
+			Health = 5;
+			Velocity = ATTACK_DELAY;
+			QueenDmg = 1;
+			HoneyDamage = 1;
+			HiveDamage = 1;
+			HoneyMaximum = 0;
+			break;
+		case CritterType.CT_BEETLE:
+			Health = 5;
+			Velocity = ATTACK_DELAY;
+			QueenDmg = 1;
+			HoneyDamage = 1;
+			HiveDamage = 1;
+			HoneyMaximum = 0;
+			break;
+		default:
+			break;
+		}
+	}
+	
+}
