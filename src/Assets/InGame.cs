@@ -457,10 +457,10 @@ class InGame : MonoBehaviour
         // load guis
         MHGUI.Skin = mEntityGui2;
         mGuiTopLeft = new MHGuiLoader("GameGui", this);
-        mGuiTopLeft.SetChildVisible(true);
+        mGuiTopLeft.SetChildVisible(true, false);
 
         mGuiBottomRight = new MHGuiLoader("GameGui2", this);
-        mGuiBottomRight.SetChildVisible(true);
+        mGuiBottomRight.SetChildVisible(true, false);
 
         mGuiSeasonal = new MHGuiLoader("Seasonal", this);
         
@@ -519,7 +519,7 @@ class InGame : MonoBehaviour
             MHGuiMenu start = null;
             if (mGuiSeasonal.FindMenu("Tutorial", ref start))
             {
-                start.SetVisible(true);
+                start.SetVisible(true, false);
                 InGame.PauseGame();
             }
         }
@@ -534,7 +534,7 @@ class InGame : MonoBehaviour
             MHGuiMenu seasonBegin = null;
             if (mGuiSeasonal.FindMenu(World.GetInstance().CurrentSeason.ToString(), ref seasonBegin))
             {
-                seasonBegin.SetVisible(true);
+                seasonBegin.SetVisible(true, false);
                 InGame.PauseGame();
             }
         }

@@ -162,24 +162,24 @@ public class Tutorial : MonoBehaviour
 						MHGUI.Skin = mGuiSkin;
 						mMissions[i].mGuiObject = new MHGuiLoader(mMissions[i].mGuiXml,mMissions[i]);
 						MHGuiMenuElement element = null;
-						if(mMissions[i].mGuiObject.FindElement("ActiveBoxReward",out element) == true)
+						if(mMissions[i].mGuiObject.FindElement("ActiveBoxReward",ref element) == true)
 						{
 							element.Text = element.Text + mMissions[i].mReward.ToString();
 						}
 						element = null;
-						if(mMissions[i].mGuiObject.FindElement("CompleteBoxReward", out element) == true)
+						if(mMissions[i].mGuiObject.FindElement("CompleteBoxReward", ref element) == true)
 						{
 							element.Text = element.Text + mMissions[i].mReward.ToString();
 						}
 						if(mMissions[i].mForceShowStart == true)
 						{
-							MHGuiMenu menu;
-							if(mMissions[i].mGuiObject.FindMenu("ActiveBox", out menu) == true)
+							MHGuiMenu menu = null;
+							if(mMissions[i].mGuiObject.FindMenu("ActiveBox", ref menu) == true)
 							{
 								menu.SetVisible(true, true);
 							}
 							element = null;
-							mMissions[i].mGuiObject.FindElement("ActiveMissionButton", out element);
+							mMissions[i].mGuiObject.FindElement("ActiveMissionButton", ref element);
 							mMissions[i].PauseGame(element);
 						}
 						mActiveMissions.Add(mMissions[i]);
@@ -215,20 +215,20 @@ public class Tutorial : MonoBehaviour
 						AudioManager.GetInstance().PlaySound(AudioManager.GetInstance().mTaskComplete4);
 					}
 
-					MHGuiMenu menu;
-					if(mActiveMissions[i].mGuiObject.FindMenu("CompleteBox", out menu) == true)
+					MHGuiMenu menu = null;
+					if(mActiveMissions[i].mGuiObject.FindMenu("CompleteBox", ref menu) == true)
 					{
 						menu.SetVisible(true, false);
 						mActiveMissions[i].PauseGame(null);
 					}
 					menu = null;
-					if(mActiveMissions[i].mGuiObject.FindMenu("ActiveBox", out menu) == true)
+					if(mActiveMissions[i].mGuiObject.FindMenu("ActiveBox", ref menu) == true)
 					{
 						menu.SetVisible(false, true);
 					}
 					
 					MHGuiMenuElement element = null;
-					mActiveMissions[i].mGuiObject.FindElement("ActiveMissionButton", out element);
+					mActiveMissions[i].mGuiObject.FindElement("ActiveMissionButton", ref element);
 					mActiveMissions[i].PauseGame(element);
 				}
 			}
@@ -267,7 +267,7 @@ public class Tutorial : MonoBehaviour
 		for(int i = 0; i < mActiveMissions.Count; ++i)
 		{
 			MHGuiMenuElement element = null;
-			if(mActiveMissions[i].mGuiObject != null   && mActiveMissions[i].mGuiObject.FindElement("ActiveMissionButton", out element) == true)
+			if(mActiveMissions[i].mGuiObject != null   && mActiveMissions[i].mGuiObject.FindElement("ActiveMissionButton", ref element) == true)
 			{
 				element.Position = i;
 				if(mActiveMissions[i].mPausesGame == true)

@@ -51,6 +51,44 @@ public struct MyQuaternion : ISerializable
     }
 }
 
+[System.Serializable]
+public struct MyVector : ISerializable
+{
+    public float x;
+    public float y;
+    public float z;
+
+    public MyVector(float x, float y, float z)
+    {
+        this.x = x;
+        this.y = y;
+        this.z = z;
+    }
+	public MyVector(SerializationInfo info, StreamingContext ctxt)
+	{
+		x = (float)info.GetDouble("x");
+		y = (float)info.GetDouble("y");
+		z = (float)info.GetDouble("z");
+	}
+
+	public void GetObjectData(SerializationInfo info, StreamingContext ctxt)
+	{
+		info.AddValue("x", (double)x);
+		info.AddValue("y", (double)y);
+		info.AddValue("z", (double)z);
+	}
+
+    public static implicit operator Vector3(MyVector rhs)
+    {
+        return new Vector3(rhs.x, rhs.y, rhs.z);
+    }
+
+    public static implicit operator MyVector(Vector3 rhs)
+    {
+        return new MyVector(rhs.x, rhs.y, rhs.z);
+    }
+}
+
 public sealed class Utilities
 {
 	Utilities()

@@ -138,6 +138,17 @@ public enum FlowerType
     COUNT
 };
 
+// Describes the kind of resource (honey, pollen, nectar) a hive stores. One per flower type it came from,
+// so it indexes the same arrays as FlowerType.
+public enum ResourceType
+{
+    WILD,
+    CLOVER,
+    BUCKWHEAT,
+    TUPELO,
+    COUNT
+};
+
 // This is how we render the flower to make it appear as being in full bloom or wilted.
 public enum FlowerState
 {

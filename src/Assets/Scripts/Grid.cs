@@ -3,24 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-public enum GridFriendDir
-{
-    NORTH = 0,
-    NORTH_EAST,
-    SOUTH_EAST,
-    SOUTH,
-    SOUTH_WEST,
-    NORTH_WEST
-}
-
-public enum GridNodeType {
-    NORMAL,
-    MAP_OBJECT,
-    WATER,
-    GROUND_OBJECT,
-    BLOCKED
-}
-
 public class Grid : MonoBehaviour {
 	//Grid
 	/*

@@ -129,7 +129,7 @@ public class Hive : MapEntity
 			// do the global state required to function right
 			if (mHiveData.mStateMachine.GlobalState == null)
 			{
-				if (Type == HiveType.ht_PlayerHive)
+				if (Type == HiveType.ht_Player)
 				{
 					HiveGlobalState mHiveGlobalState = new HiveGlobalState(this, mHiveData.mStateMachine);
 					SetGlobalState(mHiveGlobalState);
@@ -1107,7 +1107,7 @@ public class Hive : MapEntity
 
 	public void SetHiveGraphic()
 	{
-		if ( Type != HiveType.ht_PlayerHive )
+		if ( Type != HiveType.ht_Player )
 		{
 			SetMinimapIconColor(Color.black);
 			return;
@@ -1216,7 +1216,7 @@ public class Hive : MapEntity
 	    
 		ApplicationProduct mPop = new ApplicationProduct(powerUp);
 		powerUp.HiveReference = this;
-		if (powerUp.TimeMeasurement == TimeMeasurementType.TMT_SEASONS)
+		if (powerUp.TimeMeasurement == DurationMeasurement.DM_SEASONS)
 		{
 			mTempPowerUps.Add(mPop);
 		}
@@ -1434,13 +1434,13 @@ public class Hive : MapEntity
 		bee.BeeHive = this;
 
 		// change the ID color of the marker
-		bee.SetMinimapIconColor(Type == HiveType.ht_PlayerHive ? HIVE_COLORS[mHiveData.mColor] : Color.black);
+		bee.SetMinimapIconColor(Type == HiveType.ht_Player ? HIVE_COLORS[mHiveData.mColor] : Color.black);
 
 		// change the ParticleSystem Color
 		BeeParticleSystem system = bee.GetComponent<BeeParticleSystem>();
 		if (system)
 		{
-			system.mColor = Type == HiveType.ht_PlayerHive ? HIVE_COLORS[mHiveData.mColor] : Color.black;
+			system.mColor = Type == HiveType.ht_Player ? HIVE_COLORS[mHiveData.mColor] : Color.black;
 		}
 	}
 
@@ -1766,7 +1766,7 @@ public class Hive : MapEntity
         ApplicationProduct iAction;
 		for (int i = 0; i < mTempPowerUps.Count; ++i)
 		{
-			if (mTempPowerUps[i].TimeMeasurement == TimeMeasurementType.TMT_SEASONS)
+			if (mTempPowerUps[i].TimeMeasurement == DurationMeasurement.DM_SEASONS)
 			{
 				// increment time
 				mTempPowerUps[i].Update();
@@ -1815,7 +1815,7 @@ public class Hive : MapEntity
 	
 	public override void OnMouseUpAsButton()
 	{
-		if (Type == HiveType.ht_PlayerHive)
+		if (Type == HiveType.ht_Player)
 		{
 			if (SelectionManager.GetInstance().TakeFocus(this))
 			{
@@ -2288,7 +2288,7 @@ public class Hive : MapEntity
 			mImgButton1.Style = "BeeButtonEmpty"; mImgButton1.Text = string.Empty; mImgButton1.ToolTip = string.Empty;
 			mImgButton2.Style = "BeeButtonEmpty"; mImgButton2.Text = string.Empty; mImgButton2.ToolTip = string.Empty;
 			mImgButton3.Style = "BeeDanceAttackBee"; mImgButton3.Text = "Bee"; mImgButton3.ToolTip = "Attack a Wild Bee";
-			if (mYear == 1 && mSeason < Season.AUTUMN)
+			if (mYear == 1 && mSeason < Season.FALL)
 			{
 				mImgButton4.Style = "BeeButtonEmpty"; mImgButton4.Text = string.Empty; mImgButton4.ToolTip = string.Empty;				
 			}

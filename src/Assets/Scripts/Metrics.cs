@@ -6,14 +6,14 @@ public class MetricSaveData : ISerializable {
     public int[] mData;
 
     public MetricSaveData() {
-        mData = new int[(int)GameStats.LENGTH];
+        mData = new int[(int)GameStats.GS_NUMBER];
     }
 
     public MetricSaveData(SerializationInfo info, StreamingContext ctxt) {
         mData = (int[])info.GetValue("mData", typeof(int[]));
-        if(mData.Length < (int)GameStats.LENGTH) {
-            int[] data = new int[(int)GameStats.LENGTH];
-            for(int i = 0; i < (int)GameStats.LENGTH; ++i) {
+        if(mData.Length < (int)GameStats.GS_NUMBER) {
+            int[] data = new int[(int)GameStats.GS_NUMBER];
+            for(int i = 0; i < (int)GameStats.GS_NUMBER; ++i) {
                 if(i < mData.Length) {
                     data[i] = mData[i];
                 } else {
@@ -24,7 +24,7 @@ public class MetricSaveData : ISerializable {
         }
         
         if(mData == null) {
-            mData = new int[(int)GameStats.LENGTH];
+            mData = new int[(int)GameStats.GS_NUMBER];
         }
     }
     public void GetObjectData(SerializationInfo info, StreamingContext ctxt) {
@@ -51,7 +51,7 @@ public class Metrics : MonoBehaviour {
 
         DontDestroyOnLoad(mInstance.gameObject);
         Load();
-        mSeasonalData = new int[(int)SeasonalStats.LENGTH];
+        mSeasonalData = new int[(int)SeasonalStats.SS_NUMBER];
         ClearSeasonalData();
     }
     #endregion
@@ -82,7 +82,7 @@ public class Metrics : MonoBehaviour {
     public void AddToMetricCount(SeasonalStats metric, int amount) { mSeasonalData[(int)metric] += amount; }
 
     public void ClearSeasonalData() {
-        for (int i = 0; i < (int)SeasonalStats.LENGTH; ++i) {
+        for (int i = 0; i < (int)SeasonalStats.SS_NUMBER; ++i) {
             SetMetricCount((SeasonalStats)i, 0);
         }
     }
@@ -104,7 +104,7 @@ public class Metrics : MonoBehaviour {
         }
         if(mMetrics == null) {
             mMetrics = new MetricSaveData();
-            for (int i = 0; i < (int)GameStats.LENGTH; ++i) {
+            for (int i = 0; i < (int)GameStats.GS_NUMBER; ++i) {
                 mMetrics.mData[i] = 0;
             }
         }

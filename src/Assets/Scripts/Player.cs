@@ -161,7 +161,7 @@ public class Player : MonoBehaviour {
 	}
     public int GetTotalNectorInt() {
         int total = 0;
-        for(int i = 0; i < (int)FlowerType.LENGTH; ++i) {
+        for(int i = 0; i < (int)FlowerType.COUNT; ++i) {
             total += (int)mData.mNectar[i];
         }
 
@@ -176,11 +176,11 @@ public class Player : MonoBehaviour {
 
         int amountLeft = amount;
 
-        if (amount >= (int)FlowerType.LENGTH) {
+        if (amount >= (int)FlowerType.COUNT) {
             //Always use equal amount, unless not possible then use remainder.
-            int divAmount = amount / (int)FlowerType.LENGTH;
-            amountLeft = amount % (int)FlowerType.LENGTH;
-            for (int i = 0; i < (int)FlowerType.LENGTH; ++i) {
+            int divAmount = amount / (int)FlowerType.COUNT;
+            amountLeft = amount % (int)FlowerType.COUNT;
+            for (int i = 0; i < (int)FlowerType.COUNT; ++i) {
                 if (mData.mNectar[i] < divAmount) {
                     amountLeft += divAmount - (int)mData.mNectar[i];
                     mData.mNectar[i] = 0.0f;
@@ -194,7 +194,7 @@ public class Player : MonoBehaviour {
             return;
         }
 
-        for (int i = 0; i < (int)FlowerType.LENGTH && amountLeft > 0; ++i) {
+        for (int i = 0; i < (int)FlowerType.COUNT && amountLeft > 0; ++i) {
             if (mData.mNectar[i] < amountLeft) {
                 amountLeft -= (int)mData.mNectar[i];
                 mData.mNectar[i] = 0.0f;

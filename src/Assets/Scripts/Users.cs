@@ -6,29 +6,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Permissions;
 using UnityEngine;
 
-[System.Serializable()] //Allows serialization
-public class UserSaveData : ISerializable {
-    public List<string> mUsers;
-    public int mCurrentUser;
-
-    public UserSaveData() {
-        mUsers = new List<string>();
-        mCurrentUser = -1;
-        
-    }
-
-    public UserSaveData(SerializationInfo info, StreamingContext ctxt) {
-        mUsers = (List<string>)info.GetValue("mUsers", typeof(List<string>));
-        mCurrentUser = (int)info.GetValue("mCurrentUser", typeof(int));
-    }
-
-    public void GetObjectData(SerializationInfo info, StreamingContext ctxt) {
-        info.AddValue("mUsers", mUsers);
-        info.AddValue("mCurrentUser", mCurrentUser);
-    }
-
-}
-
 public class Users : MonoBehaviour {
 	//Use Singleton
 	private static Users mInstance;

@@ -196,7 +196,7 @@ class BeeAttackGlobalState : BasicGlobalState
                 {
                     mTarget1 = new WeakReference(animal);
                     mCommands.Add(new BeeCommand(animal, BeeCommandTypes.ATTACK));
-                    if(bee.Type == BeeType.FORAGER)
+                    if(bee.Type == BeeType.WORKER)
                     {
                         mCommands.Add(new BeeCommand(hive, BeeCommandTypes.FACTORY));
                     }
@@ -220,7 +220,7 @@ class BeeAttackGlobalState : BasicGlobalState
                     {
                         mTarget1 = new WeakReference(wildBee);
                         mCommands.Add(new BeeCommand(wildBee, BeeCommandTypes.ATTACK));
-                        if(bee.Type == BeeType.FORAGER)
+                        if(bee.Type == BeeType.WORKER)
                         {
                             mCommands.Add(new BeeCommand(hive, BeeCommandTypes.FACTORY));
                         }
@@ -243,7 +243,7 @@ class BeeAttackGlobalState : BasicGlobalState
                 {
                     mTarget1 = new WeakReference(wasp);
                     mCommands.Add(new BeeCommand(wasp, BeeCommandTypes.ATTACK));
-                    if(bee.Type == BeeType.FORAGER)
+                    if(bee.Type == BeeType.WORKER)
                     {
                         mCommands.Add(new BeeCommand(hive, BeeCommandTypes.FACTORY));
                     }
@@ -260,7 +260,7 @@ class BeeAttackGlobalState : BasicGlobalState
         
         if(mCommands.Count <= 0)
         {
-            if(bee.Type == BeeType.FORAGER)
+            if(bee.Type == BeeType.WORKER)
             {
                 mCommands.Add(new BeeCommand(hive, BeeCommandTypes.FACTORY));
                 if(!(this.StateMachine.CurrentState is BeeFactoryState))

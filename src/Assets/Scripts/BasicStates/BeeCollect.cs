@@ -187,7 +187,7 @@ public class BeeCollect : BasicState
                 Vector3 notificationPos = mTarget.Position;
                 notificationPos.y = mTarget.collider.bounds.max.y;
                 string notificationText = string.Empty;
-                if((Entity as Bee).Type == BeeType.FORAGER)
+                if((Entity as Bee).Type == BeeType.WORKER)
                 {
                     if(mTotalNectorCollected > 0)
                     {

@@ -85,3 +85,35 @@ public class BeeDanceManager : MonoBehaviour
 		return BeeDanceType.COUNT;
 	}
 }
+
+// A bee dance: the five cells (1 to 19) the player clicks, in ascending order, and the command they give.
+public struct BeeDanceStruct
+{
+	public BeeDanceType mType;
+	public int[] mPattern;
+	
+	public BeeDanceStruct(BeeDanceType type, int[] pattern)
+	{
+		mType = type;
+		mPattern = pattern;
+	}
+	
+	// True when the sorted list of clicked cells is this dance's pattern.
+	public static bool operator ==(BeeDanceStruct lhs, List<int> rhs)
+	{
+		if (rhs == null || lhs.mPattern == null || lhs.mPattern.Length != rhs.Count)
+			return false;
+		
+		for (int i = 0; i < lhs.mPattern.Length; ++i)
+		{
+			if (lhs.mPattern[i] != rhs[i])
+				return false;
+		}
+		return true;
+	}
+	
+	public static bool operator !=(BeeDanceStruct lhs, List<int> rhs)
+	{
+		return !(lhs == rhs);
+	}
+}

@@ -218,7 +218,7 @@ public class Flower : MapEntity {
 			base.OnMouseUpAsButton();
             ShowGui(true);
 
-			SeasonalStats seasonStat = (SeasonalStats)(((int)mFlowerData.mType - 1) + (int)SeasonalStats.FLOWER_1);
+			SeasonalStats seasonStat = (SeasonalStats)(((int)mFlowerData.mType - 1) + (int)SeasonalStats.SS_CLICKED_FLOWER_CLOVER);
 			Metrics.GetInstance().IncrementMetricCount(seasonStat);
 		}
 	}

@@ -208,7 +208,7 @@ public class BeeKeeper : MapEntity
             GridNode node = CurrentGrid.GetClosestNode(hit.point);
 
             BeeKeeperGlobalState state = (BeeKeeperGlobalState)mData.mStateMachine.GlobalState;
-            if (state != null && node.Type == GridNodeType.EMPTY)
+            if (state != null && node.Type == GridNodeType.NORMAL)
             {
                 state.AddCommand(BeeKeeperCommandType.bkc_Move, null, node);
                 mRedDot.SetPositionAndNode(node);

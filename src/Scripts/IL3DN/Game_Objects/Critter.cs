@@ -1,6 +1,55 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using UnityEngine;
+
+[Serializable]
+public class CritterSaveData : MapEntitySaveData
+{
+	public float mQueenDmgPerSec;
+	public float mHoneyDmgPerSec;
+	public float mHiveDmgPerSec;
+	public int mHealth;
+	public float mHoneyMax;
+	public CritterType mType;
+	
+	//Creates a new CritterSaveData with default values.
+	public CritterSaveData()
+		: base()
+	{
+		mQueenDmgPerSec = 0.0f;
+		mHoneyDmgPerSec = 0.0f;
+		mHiveDmgPerSec = 0.0f;
+		mHealth = 0;
+		mHoneyMax = 0.0f;
+		mType = CritterType.WAT_COUNT;
+	}
+	
+	// Create from serialization info and context
+	public CritterSaveData(SerializationInfo info, StreamingContext ctxt)
+		: base(info, ctxt)
+	{
+		mQueenDmgPerSec = (float)info.GetValue("QueenDmgPerSec", typeof(float));
+		mHoneyDmgPerSec = (float)info.GetValue("HoneyDmgPerSec", typeof(float));
+		mHiveDmgPerSec = (float)info.GetValue("HiveDmgPerSec", typeof(float));
+		mHealth = (int)info.GetValue("Health", typeof(int));
+		mHoneyMax = (float)info.GetValue("HoneyMax", typeof(float));
+		mType = (CritterType)(int)info.GetValue("Type", typeof(int));
+	}
+	
+	// Serialize Data
+	public override void GetObjectData(SerializationInfo info, StreamingContext ctxt)
+	{
+		base.GetObjectData(info, ctxt);
+		
+		info.AddValue("QueenDmgPerSec", mQueenDmgPerSec);
+		info.AddValue("HoneyDmgPerSec", mHoneyDmgPerSec);
+		info.AddValue("HiveDmgPerSec", mHiveDmgPerSec);
+		info.AddValue("Health", mHealth);
+		info.AddValue("HoneyMax", mHoneyMax);
+		info.AddValue("Type", (int)mType);
+	}
+}
 
 
 //This is attached to the Critter. CritterType decides

@@ -20,7 +20,7 @@ public class CritterAttack : BasicState
 		Entity.SetPositionAndNode(mTarget.CurrentNode);
 
 		SeasonalStats numAttacks = SeasonalStats.SS_NUMBER;
-		if ((Entity as Critter).Type == CritterType.BEETLE)
+		if ((Entity as Critter).Type == CritterType.CT_BEETLE)
 		{
 			numAttacks = SeasonalStats.SS_NUM_BEETLE_ATTACKS;
 		}

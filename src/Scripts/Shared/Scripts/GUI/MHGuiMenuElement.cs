@@ -277,6 +277,7 @@ public class MHGuiMenuElement : Object
 				Vector2 pos = mLoader.GetPosition(mLocation, mPosition);
 				if(mGuiObject is MHLabel)
 				{
+					pos.y = 720.0f * MHGUI.ScreenHeightRatio - pos.y;
 					(mGuiObject as MHLabel).SetPos(pos);	
 					if(mDepth >= 0)
 					{

@@ -1,3 +1,4 @@
+using System.Runtime.Serialization;
 using UnityEngine;
 
 public class Water : MapEntity
@@ -205,5 +206,34 @@ public class Water : MapEntity
         }
 
         ShowGui(false);
+    }
+}
+
+[System.Serializable]
+public class WaterSaveData : MapEntitySaveData
+{
+    public float mWater;
+    public float mStartWater;
+    public GridNode mEntranceNode; // not saved: Water sets it again when its node is set
+
+    public WaterSaveData()
+    {
+        mWater = 0.0f;
+        mStartWater = 0.0f;
+        mEntranceNode = null;
+    }
+
+    public WaterSaveData(SerializationInfo info, StreamingContext ctxt) : base(info, ctxt)
+    {
+        mWater = (float)info.GetValue("Water", typeof(float));
+        mStartWater = (float)info.GetValue("StartWater", typeof(float));
+        mEntranceNode = null;
+    }
+
+    public override void GetObjectData(SerializationInfo info, StreamingContext ctxt)
+    {
+        base.GetObjectData(info, ctxt);
+        info.AddValue("Water", mWater);
+        info.AddValue("StartWater", mStartWater);
     }
 }

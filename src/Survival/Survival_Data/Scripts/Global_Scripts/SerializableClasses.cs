@@ -131,7 +131,7 @@ public class HiveSaveData : MapEntitySaveData
 
         mBeeData = new List<BeeSaveData>();
 
-        if (mType == HiveType.Honey)
+        if (mType == HiveType.ht_Player)
         {
 
             foreach (Bee bee in mBees)
@@ -161,7 +161,7 @@ public class HiveSaveData : MapEntitySaveData
         mBeeData = new List<BeeSaveData>();
 
 
-        if (mType == HiveType.Honey)
+        if (mType == HiveType.ht_Player)
         {
             Debug.Log(mBees);
             if (mQueenBee != null)

@@ -1,0 +1,27 @@
+using UnityEngine;
+using Xunit;
+
+namespace BeeGame.Tests
+{
+	public class GridTests
+	{
+		// The grid lays its nodes over the InGame scene's ground: enough of them, all on the ground, each the
+		// closest node to its own position.
+		[Fact]
+		public void GridNodesLieOnTheGround()
+		{
+			using (Game game = new Game())
+			{
+				game.Run("frames 2\nclick 418 250\nframes 3");
+				Grid grid = GameObject.Find("Ground").GetComponent<Grid>();
+				Assert.True(grid.Width >= 76 && grid.Depth >= 54);
+				for (int i = 0; i < grid.Width * grid.Depth; i += 97)
+				{
+					GridNode node = grid.GetNode(i);
+					Assert.Equal(5.0f, node.WorldPosition.y, 2);
+					Assert.Same(node, grid.GetClosestNode(node.WorldPosition));
+				}
+			}
+		}
+	}
+}
