@@ -28,8 +28,8 @@ namespace BeeGameStart
 		// Registers the scene builders and loads the boot scene.
 		public static void Boot()
 		{
-			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("en-US");
+			CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture;
 			Scenes.Register();
 			Engine.LoadScene("PreLoading");
 		}
@@ -96,10 +96,14 @@ namespace BeeGameStart
 			return float.Parse(words[index], CultureInfo.InvariantCulture);
 		}
 
+		// the scene in which the last frame ran (a scene loads at the end of a frame)
+		private static string sFrameScene;
+
 		public static void Frames(int count)
 		{
 			for (int i = 0; i < count && !Engine.QuitRequested; i++)
 			{
+				sFrameScene = Engine.SceneName;
 				Engine.Frame();
 			}
 		}
@@ -132,7 +136,7 @@ namespace BeeGameStart
 		{
 			StringBuilder sb = new StringBuilder();
 			sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "frame {0} time {1:0.00} scene {2} timescale {3:0.##}",
-				Engine.FrameCount, Time.time, Engine.SceneName, Time.timeScale));
+				Engine.FrameCount, Time.time, Engine.FrameCount == 0 ? Engine.SceneName : sFrameScene, Time.timeScale));
 			foreach (GuiRecord rec in GUI.LastFrame)
 			{
 				sb.AppendLine("gui " + rec.Kind + " " + Quote(rec.Text) + " " + (rec.Style == string.Empty ? "-" : rec.Style) + " " + RectText(rec.Rect));

@@ -48,9 +48,19 @@ namespace BeeGameStart
 			return clip;
 		}
 
+		// Every Unity scene has its Main Camera; the scripts reach it through Camera.main in every scene.
+		private static GameObject MainCamera()
+		{
+			GameObject cam = new GameObject("Main Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			return cam;
+		}
+
 		// The boot scene, with the singletons that the other scenes reach through GetInstance().
 		public static void PreLoading()
 		{
+			MainCamera();
 			Add<AudioManager>(new GameObject("AudioManager"), delegate(AudioManager a)
 			{
 				a.mButtonDown = Clip("ButtonDown");
@@ -80,16 +90,19 @@ namespace BeeGameStart
 
 		public static void MainMenuScene()
 		{
+			MainCamera();
 			Add<MainMenu>(new GameObject("MainMenu"), delegate(MainMenu m) { m.mGuiSkin = Skin("MainMenuSkin"); });
 		}
 
 		public static void LoadingScene()
 		{
+			MainCamera();
 			Add<Loading>(new GameObject("Loading"), delegate(Loading l) { l.mCustomSkin = Skin("LoadingSkin"); });
 		}
 
 		public static void SeasonEndScene()
 		{
+			MainCamera();
 			Add<SeasonEnd>(new GameObject("SeasonEnd"), delegate(SeasonEnd s) { s.mStatSkin = Skin("StatSkin"); });
 		}
 
@@ -260,11 +273,9 @@ namespace BeeGameStart
 
 			new GameObject("ClickManager").AddComponent<ClickManager>();
 
-			GameObject cam = new GameObject("Main Camera");
-			cam.tag = "MainCamera";
+			GameObject cam = MainCamera();
 			cam.transform.position = CameraStart;
 			cam.transform.rotation = Quaternion.Euler(CameraPitch, 0, 0);
-			cam.AddComponent<Camera>();
 			cam.active = false;
 			Add<Store>(cam, delegate(Store s) { s.mStoreSkin = Skin("StoreSkin"); });
 			Engine.BuildingPrefabs = true;

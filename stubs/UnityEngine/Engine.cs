@@ -94,7 +94,7 @@ namespace UnityEngine
 			}
 			foreach (GameObject go in SceneObjects())
 			{
-				if (!go.transform.root.gameObject.mDontDestroy)
+				if (!go.mDestroyed && !go.transform.root.mGameObject.mDontDestroy)
 				{
 					DestroyNow(go);
 				}

@@ -1,0 +1,129 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace BeeGame.Tests
+{
+	// The in-game HUD and its buttons (issue: the start, the scenes, the data files and the menus).
+	public class HudTests
+	{
+		// a Free Play game in its first spring, the season dialog closed
+		private static Game FreePlay()
+		{
+			Game game = new Game();
+			game.Run("frames 2");
+			game.Click("gui button \"Free Play!\"");
+			game.Run("frames 4");
+			game.Click("widget SpringClose");
+			return game;
+		}
+
+		private static string Widget(Game game, string name)
+		{
+			Match m = Regex.Match(game.Screen(), "widget " + name + " \"([^\"]*)\"");
+			Assert.True(m.Success, name + " not shown");
+			return m.Groups[1].Value;
+		}
+
+		[Fact]
+		public void TheClockCountsTheSeasonDownBesideSeasonMoneyPropolisAndRoyalJelly()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Run("wait 10");
+				Assert.Matches("^09:[45][0-9]$", Widget(game, "Clock"));
+				Assert.Equal("SPRING", Widget(game, "SeasonLabel"));
+				Assert.Equal(Player.GetInstance().Money.ToString(), Widget(game, "Money"));
+				Assert.Equal(Player.GetInstance().Propolis.ToString(), Widget(game, "Propolis"));
+				Assert.Equal(Player.GetInstance().RoyalJelly.ToString(), Widget(game, "RoyalJelly"));
+			}
+		}
+
+		[Fact]
+		public void TheTutorialSpringHidesTheClockAndSaysTutorial()
+		{
+			using (Game game = new Game())
+			{
+				game.Run("frames 2");
+				game.Click("gui button \"Play!\"");
+				game.Run("frames 4");
+				Assert.Equal("TUTORIAL", Widget(game, "SeasonLabel"));
+				Assert.DoesNotContain("widget Clock", game.Screen());
+				Assert.DoesNotContain("widget ShopButton", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void TheSeasonDialogPausesTheGameUntilClosed()
+		{
+			using (Game game = new Game())
+			{
+				game.Run("frames 2");
+				game.Click("gui button \"Free Play!\"");
+				game.Run("frames 4");
+				Assert.Equal(0, Time.timeScale);
+				float time = Time.time;
+				game.Run("wait 2");
+				Assert.Equal(time, Time.time);
+				game.Click("widget SpringClose");
+				game.Run("frames 1");
+				Assert.Equal(1, Time.timeScale);
+				Assert.DoesNotContain("widget SpringClose", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void TheSpeedButtonsSetTheGameSpeed()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Click("widget GameSpeedFast");
+				Assert.Equal(2, Time.timeScale);
+				game.Click("widget GameSpeedVeryFast");
+				Assert.Equal(4, Time.timeScale);
+				game.Click("widget GameSpeedPaused");
+				Assert.Equal(0, Time.timeScale);
+				game.Click("widget GameSpeedNormal");
+				Assert.Equal(1, Time.timeScale);
+			}
+		}
+
+		[Fact]
+		public void PauseResumeOptionsAndMainMenuDoTheirWork()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Click("widget GameSpeedFast");
+				game.Click("widget PauseButton");
+				Assert.Equal(0, Time.timeScale);
+				game.Click("widget ResumeButton");
+				Assert.Equal(2, Time.timeScale);
+				game.Click("widget OptionsButton");
+				game.Run("frames 1");
+				Assert.Contains("gui button \"Credits\"", game.Screen());
+				game.Click("gui button \"Back\"");
+				game.Run("frames 1");
+				Assert.DoesNotContain("gui button \"Credits\"", game.Screen());
+				game.Click("widget MainMenuButton");
+				game.Run("frames 1");
+				Assert.Contains("scene MainMenu", game.Screen());
+				Assert.Contains("gui button \"Play!\"", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void KeysScrollTheCameraOutsideTheFirstSpring()
+		{
+			using (Game game = FreePlay())
+			{
+				Transform camera = Camera.main.transform;
+				Vector3 start = camera.position;
+				game.Run("key D 5\nkey W 5");
+				Assert.Equal(start, camera.position);
+				World.GetInstance().Year = 2;
+				game.Run("key D 5\nkey UpArrow 5");
+				Assert.Equal(start + new Vector3(50, 0, 50), camera.position);
+			}
+		}
+	}
+}
