@@ -308,7 +308,7 @@ namespace UnityEngine
 			if (cam != null)
 			{
 				RaycastHit info;
-				if (Physics.RaycastAll(cam.ScreenPointToRay(Input.mousePosition), out info, float.PositiveInfinity, true))
+				if (Physics.RaycastAll(cam.ScreenPointToRay(Input.mousePosition), out info, float.PositiveInfinity))
 				{
 					hit = info.collider.gameObject;
 				}

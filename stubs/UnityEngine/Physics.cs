@@ -190,21 +190,21 @@ namespace UnityEngine
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
-			return RaycastAll(ray, out hitInfo, float.PositiveInfinity, false);
+			return RaycastAll(ray, out hitInfo, float.PositiveInfinity);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
-			return RaycastAll(ray, out hitInfo, distance, false);
+			return RaycastAll(ray, out hitInfo, distance);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
 		{
-			return RaycastAll(new Ray(origin, direction), out hitInfo, distance, false);
+			return RaycastAll(new Ray(origin, direction), out hitInfo, distance);
 		}
 
 		// the nearest hit among the enabled colliders of active objects not on the Ignore Raycast layer
-		internal static bool RaycastAll(Ray ray, out RaycastHit hitInfo, float distance, bool mouse)
+		internal static bool RaycastAll(Ray ray, out RaycastHit hitInfo, float distance)
 		{
 			hitInfo = new RaycastHit();
 			bool found = false;
