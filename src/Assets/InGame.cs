@@ -1767,7 +1767,8 @@ class InGame : MonoBehaviour
         //add it to the construction list
         GameObject g = (GameObject)Instantiate(mProgressBarGraphic);
         HealthBar hBar = g.GetComponentInChildren<HealthBar>();
-        g.transform.position = mCurrentConstructionItem.objectRef.transform.position + new Vector3(0.0f, 30.0f, 0.0f);
+        g.transform.parent = mCurrentConstructionItem.objectRef.transform;
+        g.transform.localPosition = new Vector3(0.0f, 30.0f, 0.0f);
         hBar.UpdateTexture(mCurrentConstructionItem.TotalTime, mCurrentConstructionItem.TotalTime);
         hBar.ShowConstant = true;
         mCurrentConstructionItem.mProgress = hBar;

@@ -210,14 +210,16 @@ namespace BeeGameStart
 
 		public static void InGameScene()
 		{
-			// the ground: its collider reaches every node the grid lays out from the terrain
+			// the ground: the grid lays out 77 x 55 nodes from the terrain, the first at (-1007, -880); the collider
+			// covers all but the rim, so the rim's nodes find no ground and are blocked, and every node a pointer
+			// finds on the ground has its six neighbours
 			GameObject ground = new GameObject("Ground");
 			ground.active = false;
-			GameObject terrain = Art("Terrain", ground.transform, TerrainSize);
+			Art("Terrain", ground.transform, TerrainSize);
 			Art("Water1", ground.transform, new Vector3(64, 1, 64));
-			MeshCollider groundCollider = ground.AddComponent<MeshCollider>();
-			groundCollider.sharedMesh = Box(new Vector3(TerrainSize.x + 500, 10, TerrainSize.z + 100));
-			groundCollider.sharedMesh.bounds = new Bounds(new Vector3(200, -5, 0), new Vector3(TerrainSize.x + 500, 10, TerrainSize.z + 100));
+			Mesh groundMesh = new Mesh();
+			groundMesh.bounds = new Bounds(new Vector3(209, -5, -10), new Vector3(2400, 10, 1700));
+			ground.AddComponent<MeshCollider>().sharedMesh = groundMesh;
 			ground.AddComponent<Grid>();
 			ground.active = true;
 
@@ -284,7 +286,9 @@ namespace BeeGameStart
 			cam.active = true;
 		}
 
-		public static readonly Vector3 CameraStart = new Vector3(-650, 700, -1050);
+		// the camera looks down on the first year's hive, flowers and water, near enough for the scripts' 1000 unit
+		// raycasts to reach the ground it shows, with the bottom of the screen (the store's Buy button) over it
+		public static readonly Vector3 CameraStart = new Vector3(-650, 450, -940);
 		public const float CameraPitch = 55;
 
 		private static void InGamePrefabs(InGame game, GameObject healthBar, GameObject progressBar, GameObject floatingText)

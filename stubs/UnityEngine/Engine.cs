@@ -216,7 +216,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AwakeTree(GameObject go)
+		internal static void AwakeObject(GameObject go)
 		{
 			if (go.mTemplate || !go.active)
 			{
@@ -226,6 +226,11 @@ namespace UnityEngine
 			{
 				Awake(c);
 			}
+		}
+
+		internal static void AwakeTree(GameObject go)
+		{
+			AwakeObject(go);
 			foreach (Transform child in go.transform.Children())
 			{
 				AwakeTree(child.gameObject);

@@ -154,24 +154,16 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		// active in the hierarchy: its own flag and all of its parents'
+		// Unity 3.5: each object has its own active flag; an inactive parent does not make its children inactive
 		public bool active
 		{
-			get
-			{
-				if (mDestroyed || !mActiveSelf)
-				{
-					return false;
-				}
-				Transform p = mTransform.parent;
-				return p == null || p.gameObject.active;
-			}
+			get { return !mDestroyed && mActiveSelf; }
 			set
 			{
 				mActiveSelf = value;
-				if (value && active)
+				if (value)
 				{
-					Engine.AwakeTree(this);
+					Engine.AwakeObject(this);
 				}
 			}
 		}
@@ -180,14 +172,10 @@ namespace UnityEngine
 
 		public void SetActiveRecursively(bool state)
 		{
-			mActiveSelf = state;
+			active = state;
 			foreach (Transform child in mTransform.Children())
 			{
 				child.gameObject.SetActiveRecursively(state);
-			}
-			if (state && active)
-			{
-				Engine.AwakeTree(this);
 			}
 		}
 
@@ -217,13 +205,10 @@ namespace UnityEngine
 			return t == null ? null : GetComponent(t);
 		}
 
+		// the first component of the type on an active object of the tree
 		public T GetComponentInChildren<T>() where T : Component
 		{
-			if (!active)
-			{
-				return null;
-			}
-			T c = GetComponent<T>();
+			T c = active ? GetComponent<T>() : null;
 			if (c != null)
 			{
 				return c;
@@ -248,13 +233,9 @@ namespace UnityEngine
 
 		private void CollectComponents<T>(List<T> list) where T : Component
 		{
-			if (!active)
-			{
-				return;
-			}
 			foreach (Component c in mComponents)
 			{
-				if (!c.mDestroyed && c is T)
+				if (active && !c.mDestroyed && c is T)
 				{
 					list.Add((T)c);
 				}

@@ -42,6 +42,20 @@ namespace BeeGame.Tests
 			game.Run("frames 1\nmove " + at.x + " " + at.y + "\nwait 0.6");
 		}
 
+		// the screen point of a free node of open ground near the first year's hive
+		private static Vector2 FreeGround()
+		{
+			Grid grid = GameObject.Find("Ground").GetComponent<Grid>();
+			Vector3 p = Camera.main.WorldToScreenPoint(grid.GetNode(12 * grid.Depth + 18).WorldPosition);
+			return new Vector2((float)System.Math.Round(p.x), (float)System.Math.Round(Screen.height - p.y));
+		}
+
+		// whether the printout shows a thing of the prefix at the point
+		private static bool ShownAt(Game game, string prefix, Vector2 at)
+		{
+			return game.Screen().Contains(prefix + " " + at.x + "," + at.y);
+		}
+
 		private static Hive PlayerHive()
 		{
 			return World.GetInstance().GetPlayerHives()[0];
@@ -129,15 +143,16 @@ namespace BeeGame.Tests
 			using (Game game = FreePlay())
 			{
 				int hives = World.GetInstance().GetNumHives();
-				Buy(game, HIVE, new Vector2(700, 500));
-				Assert.Contains("object Hive Hive 690,503", game.Screen());
+				Vector2 at = FreeGround();
+				Buy(game, HIVE, at);
+				Assert.True(ShownAt(game, "object Hive Hive", at));
 
-				game.Run("click 700 500\nframes 1");
+				game.Run("click " + at.x + " " + at.y + "\nframes 1");
 				Assert.Contains("object ProgressBar", game.Screen());
-				Assert.DoesNotContain("object Hive Hive 690,503", game.Screen());
+				Assert.False(ShownAt(game, "object Hive Hive", at));
 				Assert.Equal(hives, World.GetInstance().GetNumHives());
 				game.Run("wait 10");
-				Assert.Contains("object Hive Hive 690,503", game.Screen());
+				Assert.True(ShownAt(game, "object Hive Hive", at));
 				Assert.DoesNotContain("object ProgressBar", game.Screen());
 				Assert.Equal(hives + 1, World.GetInstance().GetNumHives());
 			}
@@ -150,10 +165,12 @@ namespace BeeGame.Tests
 			{
 				int water = World.GetInstance().GetWater().Count;
 				int flowers = World.GetInstance().GetFlowers().Count;
-				Buy(game, BIRD_BATH, new Vector2(700, 500));
-				game.Run("click 700 500\nframes 1");
-				Buy(game, CLOVER, new Vector2(800, 450));
-				game.Run("click 800 450\nwait 5");
+				Vector2 at = FreeGround();
+				Buy(game, BIRD_BATH, at);
+				game.Run("click " + at.x + " " + at.y + "\nframes 1");
+				at.x += 100;
+				Buy(game, CLOVER, at);
+				game.Run("click " + at.x + " " + at.y + "\nwait 5");
 				Assert.Equal(water + 1, World.GetInstance().GetWater().Count);
 				Assert.Equal(flowers + 1, World.GetInstance().GetFlowers().Count);
 			}
@@ -173,10 +190,11 @@ namespace BeeGame.Tests
 				Assert.Contains("widget PlaceItemImage", game.Screen());
 				Assert.DoesNotContain("object Water Water " + hive.x + "," + hive.y, game.Screen());
 
-				Buy(game, BIRD_BATH, new Vector2(700, 500));
-				game.Run("rclick 700 500\nframes 1");
+				Vector2 at = FreeGround();
+				Buy(game, BIRD_BATH, at);
+				game.Run("rclick " + at.x + " " + at.y + "\nframes 1");
 				Assert.Equal(money, Player.GetInstance().Money);
-				Assert.DoesNotContain("object Water Water 690,503", game.Screen());
+				Assert.False(ShownAt(game, "object Water Water", at));
 				game.Run("wait 6");
 				Assert.Single(World.GetInstance().GetWater());
 			}
