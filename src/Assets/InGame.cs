@@ -368,13 +368,10 @@ class InGame : MonoBehaviour
 
         //initialize player and world state
         mPauseClock = false;
-        if (ResumeClicked)
+        if (ResumeClicked && World.GetInstance().Load())
         {
-            if (World.GetInstance().Load())
-            {
-                Tutorial.GetInstance().Load();
-                Player.GetInstance().Load();
-            }
+            Tutorial.GetInstance().Load();
+            Player.GetInstance().Load();
         }
         else
         {

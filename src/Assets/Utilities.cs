@@ -167,7 +167,12 @@ public sealed class Utilities
             try
             {
                 Debug.Log("Derserializing data");
+                sFillLists.Clear();
                 value = (System.Object)binDat.Deserialize(saveFile);
+                foreach (Action fill in sFillLists)
+                {
+                    fill();
+                }
             }
             catch (Exception e)
             {
@@ -202,6 +207,7 @@ public sealed class Utilities
 		{
 			list.Add(item);
 		}
+		sFillLists.Add(delegate { list.Clear(); list.AddRange(array); });
 		return list;
 	}
 
@@ -228,5 +234,9 @@ public sealed class Utilities
 	}
 
 	private static readonly Utilities mInstance = new Utilities();
+
+	// BinaryFormatter may run a save data's constructor before the objects of an array in it are read:
+	// Load fills the lists made from such arrays again once the whole file is read
+	private static List<Action> sFillLists = new List<Action>();
     
 }

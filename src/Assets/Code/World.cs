@@ -397,7 +397,7 @@ public class World : MonoBehaviour {
 				break;
 			}
 			
-			if ( bee.Type == BeeType.QUEEN_REGULAR )
+			if ( bee.Type != BeeType.QUEEN_REGULAR )
 			{
 				bee.GetComponent<SphereCollider>().isTrigger = false;
 			}
