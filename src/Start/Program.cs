@@ -165,7 +165,7 @@ namespace BeeGameStart
 				foreach (GameObject go in Engine.SceneObjects())
 				{
 					Collider col = go.collider;
-					if (!go.active || col == null || !col.enabled)
+					if (!go.active || col == null || !col.enabled || (go.renderer != null && !go.renderer.enabled))
 					{
 						continue;
 					}

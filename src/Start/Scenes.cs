@@ -252,7 +252,10 @@ namespace BeeGameStart
 			keeper.AddComponent<BeeKeeper>().mSkin = Skin("BeeKeeperSkin");
 			keeper.active = true;
 
+			// the beekeeper's heading: listed on screen while its renderer is on, never in the way of a click
 			GameObject redDot = Art("RedDot", null, new Vector3(8, 1, 8));
+			redDot.layer = Physics.IgnoreRaycastLayer;
+			redDot.AddComponent<BoxCollider>().size = new Vector3(8, 1, 8);
 			Add<RedDot>(redDot, null);
 
 			Add<CritterSpawner>(new GameObject("MiteSpawner"), delegate(CritterSpawner s)

@@ -1907,6 +1907,7 @@ public class Hive : MapEntity
                         mHiveIcon.Style = "HiveIconOrange";
                         break;
 					}
+					mHiveIcon.Text = mHiveIcon.Style.Substring("HiveIcon".Length); // the icon's colour
 				}
 				
 				// set the Queen bee button that toggles the bee menu
@@ -2031,6 +2032,12 @@ public class Hive : MapEntity
 				if (mMenu.FindElement("CollectFromHiveButton", ref mHoneyElement))
 				{
 					mHoneyElement.SetEnabled(!IsUnderAttack && mHiveData.mHoney.Count > 2 );
+				}
+				
+				mHoneyElement = null;
+				if (mMenu.FindElement("RemoveMiteStripButton", ref mHoneyElement))
+				{
+					mHoneyElement.SetEnabled(NeedsMiteStripRemoved());
 				}
 				
 				List<BeeType> mBeesInContruction = GetListBeesInContruction();
@@ -2287,14 +2294,14 @@ public class Hive : MapEntity
 		case BeeDanceType.Attack:
 			mImgButton1.Style = "BeeButtonEmpty"; mImgButton1.Text = string.Empty; mImgButton1.ToolTip = string.Empty;
 			mImgButton2.Style = "BeeButtonEmpty"; mImgButton2.Text = string.Empty; mImgButton2.ToolTip = string.Empty;
-			mImgButton3.Style = "BeeDanceAttackBee"; mImgButton3.Text = "Bee"; mImgButton3.ToolTip = "Attack a Wild Bee";
+			mImgButton3.Style = "BeeDanceAttackBee"; mImgButton3.Text = DanceOption("Bee", BeeDanceType.Attack_Bee); mImgButton3.ToolTip = "Attack a Wild Bee";
 			if (mYear == 1 && mSeason < Season.FALL)
 			{
 				mImgButton4.Style = "BeeButtonEmpty"; mImgButton4.Text = string.Empty; mImgButton4.ToolTip = string.Empty;				
 			}
 			else
 			{
-				mImgButton4.Style = "BeeDanceAttackAnimal"; mImgButton4.Text = "Animal"; mImgButton4.ToolTip = "Attack an Animal";
+				mImgButton4.Style = "BeeDanceAttackAnimal"; mImgButton4.Text = DanceOption("Animal", BeeDanceType.Attack_Animal); mImgButton4.ToolTip = "Attack an Animal";
 			}
 
 			if (mYear == 1)
@@ -2303,7 +2310,7 @@ public class Hive : MapEntity
 			}
 			else
 			{
-				mImgButton5.Style = "BeeDanceAttackWasp"; mImgButton5.Text = "Wasp"; mImgButton5.ToolTip = "Attack a Wasp";
+				mImgButton5.Style = "BeeDanceAttackWasp"; mImgButton5.Text = DanceOption("Wasp", BeeDanceType.Attack_Wasp); mImgButton5.ToolTip = "Attack a Wasp";
 			}
 			
 			mImgButton6.Style = "BeeButtonEmpty"; mImgButton6.Text = string.Empty; mImgButton6.ToolTip = string.Empty;
@@ -2313,15 +2320,15 @@ public class Hive : MapEntity
 		case BeeDanceType.Flower:
 			mImgButton1.Style = "BeeButtonEmpty"; mImgButton1.Text = string.Empty; mImgButton1.ToolTip = string.Empty;
 			mImgButton2.Style = "BeeButtonEmpty"; mImgButton2.Text = string.Empty; mImgButton2.ToolTip = string.Empty;
-			mImgButton3.Style = "BeeDanceClover"; mImgButton3.Text = "Clover"; mImgButton3.ToolTip = "Collect Clovers";
-			mImgButton4.Style = "BeeDanceBuckwheat"; mImgButton4.Text = "Buckwheat"; mImgButton4.ToolTip = "Collect Buckwheat";
+			mImgButton3.Style = "BeeDanceClover"; mImgButton3.Text = DanceOption("Clover", BeeDanceType.Flower_Clover); mImgButton3.ToolTip = "Collect Clovers";
+			mImgButton4.Style = "BeeDanceBuckwheat"; mImgButton4.Text = DanceOption("Buckwheat", BeeDanceType.Flower_Buckwheat); mImgButton4.ToolTip = "Collect Buckwheat";
 			if (mYear == 1)
 			{
 				mImgButton5.Style = "BeeButtonEmpty"; mImgButton5.Text = string.Empty; mImgButton5.ToolTip = string.Empty;				
 			}
 			else
 			{
-				mImgButton5.Style = "BeeDanceTupelo"; mImgButton5.Text = "Tupelo"; mImgButton5.ToolTip = "Collect Tupelo";
+				mImgButton5.Style = "BeeDanceTupelo"; mImgButton5.Text = DanceOption("Tupelo", BeeDanceType.Flower_Tupelo); mImgButton5.ToolTip = "Collect Tupelo";
 			}
 			
 			mImgButton6.Style = "BeeButtonEmpty"; mImgButton6.Text = string.Empty; mImgButton6.ToolTip = string.Empty;
@@ -2331,7 +2338,7 @@ public class Hive : MapEntity
 		case BeeDanceType.Guard:
 			if (mHiveData.mBees.Count > 0 && mHiveData.mBees[0].Type == BeeType.WORKER)
 			{
-				mImgButton1.Style = "BeeDanceGuard1"; mImgButton1.Text = "Bee 1"; mImgButton1.ToolTip = "Guard Bee 1";				
+				mImgButton1.Style = "BeeDanceGuard1"; mImgButton1.Text = DanceOption("Bee 1", BeeDanceType.Guard_1); mImgButton1.ToolTip = "Guard Bee 1";				
 			}
 			else
 			{
@@ -2340,7 +2347,7 @@ public class Hive : MapEntity
 			
 			if (mHiveData.mBees.Count > 1 && mHiveData.mBees[1].Type == BeeType.WORKER)
 			{
-				mImgButton2.Style = "BeeDanceGuard2"; mImgButton2.Text = "Bee 2"; mImgButton2.ToolTip = "Guard Bee 2";				
+				mImgButton2.Style = "BeeDanceGuard2"; mImgButton2.Text = DanceOption("Bee 2", BeeDanceType.Guard_2); mImgButton2.ToolTip = "Guard Bee 2";				
 			}
 			else
 			{
@@ -2349,7 +2356,7 @@ public class Hive : MapEntity
 			
 			if (mHiveData.mBees.Count > 2 && mHiveData.mBees[2].Type == BeeType.WORKER)
 			{
-				mImgButton3.Style = "BeeDanceGuard3"; mImgButton3.Text = "Bee 3"; mImgButton3.ToolTip = "Guard Bee 3";				
+				mImgButton3.Style = "BeeDanceGuard3"; mImgButton3.Text = DanceOption("Bee 3", BeeDanceType.Guard_3); mImgButton3.ToolTip = "Guard Bee 3";				
 			}
 			else
 			{
@@ -2358,7 +2365,7 @@ public class Hive : MapEntity
 			
 			if (mHiveData.mBees.Count > 3 && mHiveData.mBees[3].Type == BeeType.WORKER)
 			{
-				mImgButton4.Style = "BeeDanceGuard4"; mImgButton4.Text = "Bee 4"; mImgButton4.ToolTip = "Guard Bee 4";				
+				mImgButton4.Style = "BeeDanceGuard4"; mImgButton4.Text = DanceOption("Bee 4", BeeDanceType.Guard_4); mImgButton4.ToolTip = "Guard Bee 4";				
 			}
 			else
 			{
@@ -2367,7 +2374,7 @@ public class Hive : MapEntity
 			
 			if (mHiveData.mBees.Count > 4 && mHiveData.mBees[4].Type == BeeType.WORKER)
 			{
-				mImgButton5.Style = "BeeDanceGuard5"; mImgButton5.Text = "Bee 5"; mImgButton5.ToolTip = "Guard Bee 5";				
+				mImgButton5.Style = "BeeDanceGuard5"; mImgButton5.Text = DanceOption("Bee 5", BeeDanceType.Guard_5); mImgButton5.ToolTip = "Guard Bee 5";				
 			}
 			else
 			{
@@ -2376,7 +2383,7 @@ public class Hive : MapEntity
 			
 			if (mHiveData.mBees.Count > 5 && mHiveData.mBees[5].Type == BeeType.WORKER)
 			{
-				mImgButton6.Style = "BeeDanceGuard6"; mImgButton6.Text = "Bee 6"; mImgButton6.ToolTip = "Guard Bee 6";				
+				mImgButton6.Style = "BeeDanceGuard6"; mImgButton6.Text = DanceOption("Bee 6", BeeDanceType.Guard_6); mImgButton6.ToolTip = "Guard Bee 6";				
 			}
 			else
 			{
@@ -2385,7 +2392,7 @@ public class Hive : MapEntity
 			
 			if (mHiveData.mBees.Count > 6 && mHiveData.mBees[6].Type == BeeType.WORKER)
 			{
-				mImgButton7.Style = "BeeDanceGuard7"; mImgButton7.Text = "Bee 7"; mImgButton7.ToolTip = "Guard Bee 7";				
+				mImgButton7.Style = "BeeDanceGuard7"; mImgButton7.Text = DanceOption("Bee 7", BeeDanceType.Guard_7); mImgButton7.ToolTip = "Guard Bee 7";				
 			}
 			else
 			{
@@ -2394,7 +2401,7 @@ public class Hive : MapEntity
 			
 			if (mHiveData.mBees.Count > 7 && mHiveData.mBees[7].Type == BeeType.WORKER)
 			{
-				mImgButton8.Style = "BeeDanceGuard8"; mImgButton8.Text = "Bee 8"; mImgButton8.ToolTip = "Guard Bee 8";				
+				mImgButton8.Style = "BeeDanceGuard8"; mImgButton8.Text = DanceOption("Bee 8", BeeDanceType.Guard_8); mImgButton8.ToolTip = "Guard Bee 8";				
 			}
 			else
 			{
@@ -2404,15 +2411,15 @@ public class Hive : MapEntity
 		case BeeDanceType.GuardBee:
 			mImgButton1.Style = "BeeButtonEmpty"; mImgButton1.Text = string.Empty; mImgButton1.ToolTip = string.Empty;
 			mImgButton2.Style = "BeeButtonEmpty"; mImgButton2.Text = string.Empty; mImgButton2.ToolTip = string.Empty;
-			mImgButton3.Style = "BeeDanceGuard"; mImgButton3.Text = "Guard"; mImgButton3.ToolTip = "Guard a Bee";
-			mImgButton4.Style = "BeeDanceAttack"; mImgButton4.Text = "Attack"; mImgButton4.ToolTip = "Attack Something";
+			mImgButton3.Style = "BeeDanceGuard"; mImgButton3.Text = DanceOption("Guard", BeeDanceType.Guard); mImgButton3.ToolTip = "Guard a Bee";
+			mImgButton4.Style = "BeeDanceAttack"; mImgButton4.Text = DanceOption("Attack", BeeDanceType.Attack); mImgButton4.ToolTip = "Attack Something";
 			if (mHiveData.mBees[mBeeDanceBee].SaveData.mStateMachine.GlobalState is BeeHiveGuardsGlobalState)
 			{
 				mImgButton5.Style = "BeeButtonEmpty"; mImgButton5.Text = string.Empty; mImgButton5.ToolTip = string.Empty;
 			}
 			else
 			{
-				mImgButton5.Style = "BeeDanceReturn"; mImgButton5.Text = "Return"; mImgButton5.ToolTip = "Return to Hive";
+				mImgButton5.Style = "BeeDanceReturn"; mImgButton5.Text = DanceOption("Return", BeeDanceType.Return); mImgButton5.ToolTip = "Return to Hive";
 			}
 			mImgButton6.Style = "BeeButtonEmpty"; mImgButton6.Text = string.Empty; mImgButton6.ToolTip = string.Empty;
 			mImgButton7.Style = "BeeButtonEmpty"; mImgButton7.Text = string.Empty; mImgButton7.ToolTip = string.Empty;
@@ -2421,8 +2428,8 @@ public class Hive : MapEntity
 		case BeeDanceType.WorkerBee:
 			mImgButton1.Style = "BeeButtonEmpty"; mImgButton1.Text = string.Empty; mImgButton1.ToolTip = string.Empty;
 			mImgButton2.Style = "BeeButtonEmpty"; mImgButton2.Text = string.Empty; mImgButton2.ToolTip = string.Empty;
-			mImgButton3.Style = "BeeDanceFlower"; mImgButton3.Text = "Flower"; mImgButton3.ToolTip = "Collect from Flowers";
-			mImgButton4.Style = "BeeDanceWater"; mImgButton4.Text = "Water"; mImgButton4.ToolTip = "Collect Water";
+			mImgButton3.Style = "BeeDanceFlower"; mImgButton3.Text = DanceOption("Flower", BeeDanceType.Flower); mImgButton3.ToolTip = "Collect from Flowers";
+			mImgButton4.Style = "BeeDanceWater"; mImgButton4.Text = DanceOption("Water", BeeDanceType.Water); mImgButton4.ToolTip = "Collect Water";
 			
 			if (mYear == 1 && mSeason < Season.SUMMER)
 			{
@@ -2430,7 +2437,7 @@ public class Hive : MapEntity
 			}
 			else
 			{
-				mImgButton5.Style = "BeeDanceAttack"; mImgButton5.Text = "Attack"; mImgButton5.ToolTip = "Attack Something";
+				mImgButton5.Style = "BeeDanceAttack"; mImgButton5.Text = DanceOption("Attack", BeeDanceType.Attack); mImgButton5.ToolTip = "Attack Something";
 			}
 			
 			if (mHiveData.mBees[mBeeDanceBee].SaveData.mStateMachine.CurrentState is BeeFactoryState)
@@ -2439,7 +2446,7 @@ public class Hive : MapEntity
 			}
 			else
 			{
-				mImgButton6.Style = "BeeDanceReturn"; mImgButton6.Text = "Return"; mImgButton6.ToolTip = "Return to Hive";
+				mImgButton6.Style = "BeeDanceReturn"; mImgButton6.Text = DanceOption("Return", BeeDanceType.Return); mImgButton6.ToolTip = "Return to Hive";
 			}
 			mImgButton7.Style = "BeeButtonEmpty"; mImgButton7.Text = string.Empty; mImgButton7.ToolTip = string.Empty;
 			mImgButton8.Style = "BeeButtonEmpty"; mImgButton8.Text = string.Empty; mImgButton8.ToolTip = string.Empty;
@@ -2459,9 +2466,16 @@ public class Hive : MapEntity
 			if (mGuiObject.FindElement("DanceButton" + i, ref mImgButton1))
 			{
 				mImgButton1.Style = "BeeDanceOffIcon";
+				mImgButton1.Text = string.Empty;
 			}
 		}
 	} // end ShowBeeDance
+	
+	// an option's text: its name over the cells of its dance, which the option's picture shows
+	private static string DanceOption(string name, BeeDanceType type)
+	{
+		return name + "\n" + BeeDanceManager.Instance.GetDanceCells(type);
+	}
 	
 	public void OnBeeDanceClicked(MHGuiMenuElement element)
 	{
@@ -2470,6 +2484,7 @@ public class Hive : MapEntity
 			mBeeDanceItems.Add(int.Parse(element.Name.Substring("DanceButton".Length)));
 			MHGUI.Skin = mHiveData.mGuiSkin;
 			element.Style = "BeeDanceOnIcon";
+			element.Text = "*"; // lit
 
 			if (mBeeDanceItems.Count == Hive.BEE_DANCE_SIZE)
 			{
@@ -2491,6 +2506,7 @@ public class Hive : MapEntity
 		{
 		case BeeDanceType.WorkerBee:
 			if (mReturnResult == BeeDanceType.Scout ||
+			    mReturnResult == BeeDanceType.Attack ||
 			    mReturnResult == BeeDanceType.Flower ||
 			    mReturnResult == BeeDanceType.Return ||
 			    mReturnResult == BeeDanceType.Water)
@@ -2500,6 +2516,7 @@ public class Hive : MapEntity
 			break;
 		case BeeDanceType.GuardBee:
 			if (mReturnResult == BeeDanceType.Scout ||
+			    mReturnResult == BeeDanceType.Attack ||
 			    mReturnResult == BeeDanceType.Guard ||
 			    mReturnResult == BeeDanceType.Return)
 			{
@@ -2804,6 +2821,10 @@ public class Hive : MapEntity
 		{
 			mBeeKeeper.AddCommand(BeeKeeperCommandType.bkc_Repair_Hive, this, GetAccessNode());
 		}
+		else if (element.Name == "RemoveMiteStripButton")
+		{
+			mBeeKeeper.AddCommand(BeeKeeperCommandType.bkc_Remove_Mite_Strip, this, GetAccessNode());
+		}
 	}
 	#endregion
 	
@@ -2851,6 +2872,7 @@ public class Hive : MapEntity
             mHiveId.Style = "HiveIconLightBlue";
             break;
         } // end switch
+		mHiveId.Text = mHiveId.Style.Substring("HiveIcon".Length); // the icon's colour
 		
 		SetHiveGraphic();
 		

@@ -84,6 +84,25 @@ public class BeeDanceManager : MonoBehaviour
 		
 		return BeeDanceType.COUNT;
 	}
+	
+	// The cells of a dance, as its picture shows them to the player (e.g. "5 7 8 13 15").
+	public string GetDanceCells(BeeDanceType type)
+	{
+		foreach (BeeDanceStruct tempStruct in mBeeDances)
+		{
+			if (tempStruct.mType == type)
+			{
+				string cells = string.Empty;
+				foreach (int cell in tempStruct.mPattern)
+				{
+					cells += (cells == string.Empty ? string.Empty : " ") + cell;
+				}
+				return cells;
+			}
+		}
+		
+		return string.Empty;
+	}
 }
 
 // A bee dance: the five cells (1 to 19) the player clicks, in ascending order, and the command they give.

@@ -81,6 +81,7 @@ public class BeeSwarm : BasicState
         if (Entity != null && Entity.gameObject != null)
         {
             Entity.gameObject.layer = InGame.DEFAULT_LAYER;
+            Entity.Scale = Bee.BEE_NORMAL_SCALE; // out of the hive, where the player can click it
         }
 
         mStallTime = 0.0f;

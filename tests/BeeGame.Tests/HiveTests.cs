@@ -1,0 +1,420 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace BeeGame.Tests
+{
+	// Hives, bees and the beekeeper (issue: hives, bees and the beekeeper).
+	public class HiveTests
+	{
+		// a Free Play game in its first spring, the season dialog closed and the hive risen out of the ground
+		private static Game FreePlay()
+		{
+			Game game = new Game();
+			game.Run("frames 2");
+			game.Click("gui button \"Free Play!\"");
+			game.Run("frames 4");
+			game.Click("widget SpringClose");
+			game.Run("wait 2");
+			return game;
+		}
+
+		private static Hive TheHive()
+		{
+			return World.GetInstance().GetPlayerHives()[0];
+		}
+
+		private static BeeKeeper TheBeeKeeper()
+		{
+			return GameObject.Find("bee_keeper").GetComponent<BeeKeeper>();
+		}
+
+		private static string Widget(Game game, string name)
+		{
+			Match m = Regex.Match(game.Screen(), "widget " + name + " \"([^\"]*)\"");
+			Assert.True(m.Success, name + " not shown");
+			return m.Groups[1].Value;
+		}
+
+		private static float WidgetWidth(Game game, string name)
+		{
+			Match m = Regex.Match(game.Screen(), "widget " + name + " \"[^\"]*\" [0-9]+,[0-9]+,([0-9]+),");
+			Assert.True(m.Success, name + " not shown");
+			return float.Parse(m.Groups[1].Value);
+		}
+
+		// clicks the cells of the dance a dance option shows under its name, last cell first
+		private static void DanceOption(Game game, string option)
+		{
+			string[] cells = Widget(game, option).Split(new string[] { "\\n" }, System.StringSplitOptions.None)[1].Split(' ');
+			for (int i = cells.Length - 1; i >= 0; i--)
+			{
+				game.Click("widget DanceButton" + cells[i] + " ");
+			}
+		}
+
+		private static void Dance(Game game, params int[] cells)
+		{
+			foreach (int cell in cells)
+			{
+				game.Click("widget DanceButton" + cell + " ");
+			}
+		}
+
+		[Fact]
+		public void TheHiveMenuShowsTheHiveAndItsBeesWhileTheGamePauses()
+		{
+			using (Game game = FreePlay())
+			{
+				TheHive().Data.mColor = 0;
+				game.Click("object Hive ");
+				Assert.Equal(0, Time.timeScale);
+				Assert.Equal(119, WidgetWidth(game, "HiveHealthColor"));
+				Assert.Equal(119, WidgetWidth(game, "QueenHealthColor"));
+				Assert.Equal(24, WidgetWidth(game, "HiveSizeColor"));
+				float water = TheHive().Water / TheHive().MaxWater * 119;
+				Assert.InRange(WidgetWidth(game, "WaterColor"), water - 1, water + 1);
+				Assert.Equal("Honey Filled:  0", Widget(game, "HoneyBorder"));
+				Assert.Equal("400 oz.", Widget(game, "PollenAmount"));
+				Assert.Equal("400 oz.", Widget(game, "NectarAmount"));
+				Assert.Equal(TheHive().Propolis + " oz.", Widget(game, "PropolisAmount"));
+				Assert.Equal("Brown", Widget(game, "HiveIcon"));
+				Vector2 slot = game.Find("widget BeeButton1 ");
+				game.Run("move " + slot.x + " " + slot.y + "\nframes 1");
+				Assert.Equal("Command your Worker Bee", Widget(game, "MHToolTip"));
+				Assert.DoesNotContain("widget BeeButton4 ", game.Screen());
+
+				game.Click("widget ColorButtonRed");
+				Assert.Equal("Red", Widget(game, "HiveIcon"));
+				Assert.Equal(2, TheHive().Data.mColor);
+				game.Click("widget CloseButton");
+				Assert.Equal(1, Time.timeScale);
+				Assert.DoesNotContain("widget HiveBackground", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void AnEmptyBeeSlotMakesAWorkerAfterItsTimeWithItsAlert()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				game.Click("widget CreateWorkerButton");
+				Assert.DoesNotContain("widget CreateBackground", game.Screen());
+				Assert.Equal(350, TheHive().GetTotalPollenInt());
+				game.Run("wait 14");
+				Assert.Equal(1, TheHive().GetNumWorkerBees());
+				game.Run("wait 1.5");
+				Assert.Equal(2, TheHive().GetNumWorkerBees());
+				Assert.Contains("object AlertWorkerCreated ", game.Screen());
+				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_MADE));
+			}
+		}
+
+		[Fact]
+		public void BeesAreMadeOnlyWithAQueenOutsideWinterAndGuardsNotInTheFirstSpring()
+		{
+			using (Game game = new Game())
+			{
+				game.Run("frames 2");
+				game.Click("gui button \"Play!\"");
+				game.Run("frames 4");
+				game.Click("widget TutorialClose");
+				game.Run("wait 2");
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				Assert.Contains("widget CreateWorkerButton", game.Screen());
+				Assert.DoesNotContain("widget CreateGuardButton", game.Screen());
+			}
+			using (Game game = FreePlay())
+			{
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				Assert.Contains("widget CreateGuardButton", game.Screen());
+				game.Click("widget CreateCloseButton");
+
+				TheHive().RemoveActiveQueenBee();
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				Assert.DoesNotContain("widget CreateBackground", game.Screen());
+				game.Click("widget CloseButton");
+			}
+			using (Game game = FreePlay())
+			{
+				World.GetInstance().ChangeSeason();
+				World.GetInstance().ChangeSeason();
+				World.GetInstance().ChangeSeason();
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				Assert.DoesNotContain("widget CreateBackground", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void DancingTheCellsAnOptionShowsSendsTheWorkerToTheClover()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Click("object Hive ");
+				game.Click("widget BeeButton1 ");
+				Assert.Equal("Worker", Widget(game, "BeeDanceMenuBackground"));
+				Assert.StartsWith("Flower\\n", Widget(game, "BeeDance3"));
+				Assert.Equal(string.Empty, Widget(game, "DanceButton5"));
+				DanceOption(game, "BeeDance3");
+				Assert.Equal("*", Widget(game, "DanceButton5"));
+				game.Run("wait 1");
+				Assert.StartsWith("Clover\\n", Widget(game, "BeeDance3"));
+				DanceOption(game, "BeeDance3");
+				game.Run("wait 1");
+				Assert.DoesNotContain("widget BeeDanceMenuBackground", game.Screen());
+				Assert.Equal(1, Time.timeScale);
+				Bee bee = TheHive().GetWorkerBees()[0];
+				Assert.Equal("Clover", bee.BeeTask);
+				Assert.IsType<BeeCollectGlobalState>(bee.SaveData.mStateMachine.GlobalState);
+			}
+		}
+
+		[Fact]
+		public void AnUnknownDanceIsRefusedAndAGuardsAttackDanceOpensItsTargets()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Click("object Hive ");
+				game.Click("widget BeeButton1 ");
+				Dance(game, 1, 2, 3, 5, 7);
+				game.Run("wait 1");
+				Assert.Equal("Worker", Widget(game, "BeeDanceMenuBackground"));
+				Assert.StartsWith("Flower\\n", Widget(game, "BeeDance3"));
+				Assert.Equal(string.Empty, Widget(game, "DanceButton1"));
+				Assert.IsType<BeeGlobalState>(TheHive().GetWorkerBees()[0].SaveData.mStateMachine.GlobalState);
+				game.Click("widget DanceCloseButton");
+
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				game.Click("widget CreateGuardButton");
+				game.Click("widget GameSpeedVeryFast");
+				game.Run("wait 8");
+				Bee guard = TheHive().GetGuardBees()[0];
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				Assert.Equal("Guard", Widget(game, "BeeDanceMenuBackground"));
+				Assert.StartsWith("Attack\\n", Widget(game, "BeeDance4"));
+				DanceOption(game, "BeeDance4");
+				game.Run("wait 1");
+				Assert.StartsWith("Bee\\n", Widget(game, "BeeDance3"));
+				DanceOption(game, "BeeDance3");
+				game.Run("wait 1");
+				Assert.Equal("Wild Bee", guard.BeeTask);
+				Assert.IsType<BeeAttackGlobalState>(guard.SaveData.mStateMachine.GlobalState);
+			}
+		}
+
+		[Fact]
+		public void CommandedWorkersGatherPollinateAndDepositWhatTheHiveMenuShows()
+		{
+			using (Game game = FreePlay())
+			{
+				Hive hive = TheHive();
+				Water water = World.GetInstance().GetWater()[0];
+				game.Click("widget GameSpeedVeryFast");
+				game.Click("object Hive ");
+				game.Click("widget BeeButton1 ");
+				Dance(game, 5, 7, 8, 13, 18);
+				game.Run("wait 1");
+				Dance(game, 5, 7, 8, 13, 15);
+				game.Run("wait 40");
+				Assert.True(World.GetInstance().GetFlowers().TrueForAll(delegate(Flower f) { return f.State == FlowerState.NORMAL; }));
+				Assert.True(hive.HiveTotalHoneyDrops() > 0);
+				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_POLLEN_COLLECTED) > 0);
+				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NECTOR_COLLECTED) > 0);
+				game.Click("object Hive ");
+				Assert.Equal(hive.GetTotalPollenInt() + " oz.", Widget(game, "PollenAmount"));
+				Assert.True(hive.GetTotalPollenInt() > 400 && hive.GetTotalNectarInt() > 400);
+
+				float hiveWater = hive.Water;
+				game.Click("widget BeeButton1 ");
+				Dance(game, 4, 5, 6, 7, 8);
+				game.Run("wait 15");
+				Assert.True(hive.Water > hiveWater);
+				Assert.True(water.WaterAmount < water.StartWaterAmount);
+				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_WATER_COLLECTED) > 0);
+			}
+		}
+
+		[Fact]
+		public void TheBeekeeperWalksToAClickedNodeMarkedByTheRedDot()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Click("object bee_keeper ");
+				game.Run("click 700 500");
+				Assert.Contains("object RedDot ", game.Screen());
+				Vector2 dot = game.Find("object RedDot ");
+				game.Run("wait 10");
+				Assert.DoesNotContain("object RedDot ", game.Screen());
+				Vector2 keeper = game.Find("object bee_keeper ");
+				Assert.InRange(keeper.x, dot.x - 5, dot.x + 5);
+				Assert.InRange(keeper.y, dot.y - 5, dot.y + 5);
+			}
+		}
+
+		[Fact]
+		public void CollectedHoneyBarsBecomeJarsThatTheSeasonPaysFor()
+		{
+			using (Game game = FreePlay())
+			{
+				Hive hive = TheHive();
+				hive.AddHoneyDrops(FlowerType.CLOVER, 20);
+				hive.AddHoneyDrops(FlowerType.CLOVER, 20);
+				hive.AddHoneyDrops(FlowerType.CLOVER, 10);
+				game.Click("object Hive ");
+				Assert.Equal("Honey Filled:  2", Widget(game, "HoneyBorder"));
+				game.Click("widget CollectFromHiveButton");
+				game.Run("wait 4");
+				Assert.Contains("object ProgressBar ", game.Screen());
+				game.Run("wait 6");
+				Assert.DoesNotContain("object ProgressBar ", game.Screen());
+				Assert.Equal(2, hive.GetNumberHoneyBars());
+				Assert.Equal(30, hive.HiveTotalHoneyDrops());
+				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_HONEY_COLLECTED));
+				Assert.Equal(10, Player.GetInstance().CalcSeasonEarnings());
+				Assert.Equal(0, Player.GetInstance().CalcSeasonEarnings());
+			}
+		}
+
+		[Fact]
+		public void TheBeekeeperRepairsReinforcesAndTakesOutASpentMiteStrip()
+		{
+			using (Game game = FreePlay())
+			{
+				Hive hive = TheHive();
+				game.Click("object Hive ");
+				Assert.DoesNotContain("widget RepairHiveButton", game.Screen());
+				Assert.DoesNotContain("widget ReinforceHiveButton", game.Screen());
+				Assert.DoesNotContain("widget RemoveMiteStripButton", game.Screen());
+				game.Click("widget CloseButton");
+
+				hive.Health = 90;
+				Player.GetInstance().Propolis = 1000;
+				hive.AddPowerup(ProductManager.Instance.GetApplicationProduct(3));
+				game.Click("widget GameSpeedVeryFast");
+				game.Run("wait 40");
+				Assert.True(hive.NeedsMiteStripRemoved());
+				game.Click("object Hive ");
+				game.Click("widget RepairHiveButton");
+				game.Click("object Hive ");
+				game.Click("widget ReinforceHiveButton");
+				game.Click("object Hive ");
+				game.Click("widget RemoveMiteStripButton");
+				game.Run("wait 10");
+				Assert.Equal(100, hive.Health);
+				Assert.True(hive.IsReinforced());
+				Assert.Equal(0, Player.GetInstance().Propolis);
+				Assert.False(hive.NeedsMiteStripRemoved());
+			}
+		}
+
+		[Fact]
+		public void ASuperFromTheBeekeeperGivesTheHiveASlotForOneMoreBee()
+		{
+			using (Game game = FreePlay())
+			{
+				Hive hive = TheHive();
+				TheBeeKeeper().OnHandleItem(ProductManager.Instance.GetUpgradeProduct(7), hive);
+				game.Run("wait 6");
+				Assert.Contains("object ProgressBar ", game.Screen());
+				game.Run("wait 5");
+				Assert.Equal(2, hive.Size);
+				game.Click("object Hive ");
+				Assert.Equal(48, WidgetWidth(game, "HiveSizeColor"));
+				Assert.Contains("widget BeeButton4 ", game.Screen());
+				Assert.DoesNotContain("widget BeeButton5 ", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void ASwarmingBeeTheBeekeeperCollectsStaysWithTheHiveAndOneLeftAloneDies()
+		{
+			using (Game game = FreePlay())
+			{
+				Hive hive = TheHive();
+				hive.Water = 0;
+				hive.CalculateSwarmChance();
+				hive.TryToSwarm();
+				game.Run("wait 3");
+				Assert.Contains("object AlertSwarmInProgress ", game.Screen());
+				Bee bee = hive.GetWorkerBees()[0];
+				// a swarming bee stops now and then: click it then
+				Vector3 last = Vector3.zero;
+				for (int i = 0; i < 40 && bee.Position != last; i++)
+				{
+					last = bee.Position;
+					game.Run("wait 0.5");
+				}
+				game.Click("object Worker_Bee ");
+				hive.Water = 100;
+				hive.CalculateSwarmChance();
+				game.Click("widget GameSpeedVeryFast");
+				game.Run("wait 10");
+				Assert.False(bee.IsSwarming);
+				Assert.Equal(1, hive.GetNumWorkerBees());
+
+				hive.Water = 0;
+				hive.CalculateSwarmChance();
+				hive.TryToSwarm();
+				game.Run("wait 12");
+				Assert.Equal(0, hive.GetNumWorkerBees());
+				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED));
+			}
+		}
+
+		[Fact]
+		public void WaterAndFlowerDialogsShowTheirGaugesAndRefillSendsTheBeekeeper()
+		{
+			using (Game game = FreePlay())
+			{
+				Water water = World.GetInstance().GetWater()[0];
+				water.WaterAmount = water.StartWaterAmount * 0.4f;
+				game.Click("object Water ");
+				Assert.Equal(0, Time.timeScale);
+				Assert.Equal("Birdbath", Widget(game, "ResourceBackground"));
+				Assert.Equal("Water:", Widget(game, "ResourceGuageBorder1"));
+				Assert.Equal(95, WidgetWidth(game, "ResourceGuageBar1"));
+				game.Click("widget ResourceButton");
+				Assert.Equal(1, Time.timeScale);
+				game.Run("wait 12");
+				Assert.Equal(water.StartWaterAmount, water.WaterAmount);
+
+				game.Click("object Clover ");
+				Assert.Equal("Clover", Widget(game, "ResourceBackground"));
+				Assert.Equal("Nectar:", Widget(game, "ResourceGuageBorder1"));
+				Assert.Equal("Pollen:", Widget(game, "ResourceGuageBorder2"));
+				Assert.DoesNotContain("widget ResourceButton ", game.Screen());
+				game.Click("widget ResourceCloseButton");
+				Assert.Equal(1, Time.timeScale);
+			}
+		}
+
+		[Fact]
+		public void TheHiveMakesHoneyFromAsMuchPollenAsNectarOfAFlower()
+		{
+			using (Game game = FreePlay())
+			{
+				Hive hive = TheHive();
+				game.Click("widget GameSpeedPaused");
+				float drops = hive.HiveTotalHoneyDrops();
+				hive.AddHoneyNectorRecived(FlowerType.CLOVER, 10);
+				hive.AddHoneyPollenRecived(FlowerType.CLOVER, 3);
+				hive.AddHoneyNectorRecived(FlowerType.BUCKWHEAT, 2);
+				hive.GenerateHoney();
+				Assert.Equal(drops + 3, hive.HiveTotalHoneyDrops());
+				hive.AddHoneyPollenRecived(FlowerType.CLOVER, 30);
+				hive.GenerateHoney();
+				hive.GenerateHoney();
+				hive.GenerateHoney();
+				Assert.Equal(drops + 10, hive.HiveTotalHoneyDrops());
+			}
+		}
+	}
+}
