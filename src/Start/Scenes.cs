@@ -140,7 +140,7 @@ namespace BeeGameStart
 		{
 			GameObject go = Art(name, null, new Vector3(4, 4, 4));
 			SphereCollider sphere = go.AddComponent<SphereCollider>();
-			sphere.radius = 4;
+			sphere.radius = BeeHiveGuardsGlobalState.BEE_NORMAL_COLLIDER_RADIOUS;
 			sphere.isTrigger = true;
 			return go;
 		}
@@ -202,7 +202,9 @@ namespace BeeGameStart
 
 		private static GameObject Animal(string name)
 		{
-			GameObject go = Clickable(name, new Vector3(40, 40, 40));
+			// a trigger, so that the guard bees it comes near notice it
+			GameObject go = Clickable(name, new Vector3(48, 48, 48));
+			go.GetComponent<BoxCollider>().isTrigger = true;
 			Art("Honey", go.transform, new Vector3(10, 10, 10));
 			go.AddComponent<WildAnimal>();
 			return go;
@@ -299,6 +301,8 @@ namespace BeeGameStart
 			game.mBeeGuardObject = Bee("Guard_Bee");
 			game.mBeeWildObject = Bee("Wild_Bee");
 			game.mWaspObject = Bee("Wasp");
+			// a wasp walks its path at ground height, below the flying bees (y 50): its trigger reaches up to them
+			game.mWaspObject.GetComponent<SphereCollider>().radius = 60;
 			game.mWaterTempObject = Water();
 			game.mFogOfWarParticle = Art("FogOfWar", null, new Vector3(32, 32, 32));
 			game.mFogOfWarParticle.AddComponent<SphereCollider>().isTrigger = true;

@@ -483,7 +483,14 @@ namespace UnityEngine
 		public Quaternion localRotation
 		{
 			get { return mLocalRotation; }
-			set { mLocalRotation = value; }
+			set { mLocalRotation = Normalized(value); }
+		}
+
+		// Unity keeps a transform's rotation normalized; an all-zero quaternion (new Quaternion()) is the identity
+		private static Quaternion Normalized(Quaternion q)
+		{
+			float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return m < 1e-6f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
 		public Vector3 localScale
@@ -506,7 +513,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
-			set { mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
+			set { mLocalRotation = Normalized(mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value); }
 		}
 
 		public Vector3 eulerAngles

@@ -61,17 +61,18 @@ public class Weather : ISerializable
 		mTrendWind = (float)info.GetValue("TrendWind", typeof( float ) );
 		mTrendTemp = (float)info.GetValue("TrendTemp", typeof( float ) );
 		
-		mMinWater = 0;
-		mMinWind = 0;
-		mMinTemp = 0;
+		mMinWater = (float)info.GetValue("MinWater", typeof( float ) );
+		mMinWind = (float)info.GetValue("MinWind", typeof( float ) );
+		mMinTemp = (float)info.GetValue("MinTemp", typeof( float ) );
 		
-		mMaxWater = 0;
-		mMaxWind = 0;
-		mMaxTemp = 0;	
+		mMaxWater = (float)info.GetValue("MaxWater", typeof( float ) );
+		mMaxWind = (float)info.GetValue("MaxWind", typeof( float ) );
+		mMaxTemp = (float)info.GetValue("MaxTemp", typeof( float ) );
 		
 		mCurrentWater = 0;
 		mCurrentWind = 0;
 		mCurrentTemp = 0;
+		InitWeather();
 	}
 	
 	public void GetObjectData(SerializationInfo info, StreamingContext ctxt)
@@ -81,6 +82,12 @@ public class Weather : ISerializable
 		info.AddValue( "TrendWater", mTrendWater );
 		info.AddValue( "TrendWind", mTrendWind );
 		info.AddValue( "TrendTemp", mTrendTemp );
+		info.AddValue( "MinWater", mMinWater );
+		info.AddValue( "MinWind", mMinWind );
+		info.AddValue( "MinTemp", mMinTemp );
+		info.AddValue( "MaxWater", mMaxWater );
+		info.AddValue( "MaxWind", mMaxWind );
+		info.AddValue( "MaxTemp", mMaxTemp );
 	}
 	
 	public float CurrentWater

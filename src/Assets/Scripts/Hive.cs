@@ -629,6 +629,7 @@ public class Hive : MapEntity
 	{
 		
 		Weather curWeather = World.GetInstance().WorldWeather;
+		Tempreture = curWeather.CurrentTemp;
 		if (curWeather.CurrentWater > 85 || World.GetInstance().CurrentSeason == Season.WINTER)
 		{
 			return;
@@ -1397,7 +1398,7 @@ public class Hive : MapEntity
 	{
 		for (int i = 0; i < mHiveData.mBees.Count; ++i)
 		{
-			if (mHiveData.mBees[i].Type == BeeType.WORKER)
+			if (mHiveData.mBees[i].Type == BeeType.WORKER || mHiveData.mBees[i].Type == BeeType.WILD_BEE)
 			{
 				mHiveData.mBees[i].gameObject.active = false;
 				GameObject.Destroy(mHiveData.mBees[i].gameObject, 0.0f);
