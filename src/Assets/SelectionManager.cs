@@ -37,6 +37,7 @@ public sealed class SelectionManager
 		mModal = false;
 		mNumberOfActions = 0;
 		mOverGui = 0;
+		mOnGuiModal = false;
 	}
 
 	public bool WaitingForAction { get { return mWaitingForAction; } set { mWaitingForAction = value; } }

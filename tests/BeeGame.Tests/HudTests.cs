@@ -111,6 +111,24 @@ namespace BeeGame.Tests
 			}
 		}
 
+		// leaving a game while its options show must not leave the next game's map refusing clicks
+		[Fact]
+		public void TheNextGameTakesClicksAfterLeavingFromTheOptions()
+		{
+			using (Game game = FreePlay())
+			{
+				game.Click("widget OptionsButton");
+				game.Click("widget MainMenuButton");
+				game.Run("frames 2");
+				game.Click("gui button \"Free Play!\"");
+				game.Run("frames 4");
+				game.Click("widget SpringClose");
+				game.Run("wait 2");
+				game.Click("object Hive Hive");
+				Assert.Contains("widget CloseButton", game.Screen());
+			}
+		}
+
 		[Fact]
 		public void KeysScrollTheCameraOutsideTheFirstSpring()
 		{

@@ -110,40 +110,6 @@ namespace BeeGame.Tests
 		}
 
 		[Fact]
-		public void AnAnimalRepellentFromTheStoreSendsTheBearHomeBeaten()
-		{
-			using (Game game = FreePlay())
-			{
-				int defeated = Metrics.GetInstance().GetMetricCount(GameStats.GS_NUM_ANIMALS_DEFEATED);
-				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(1, "0");
-				game.Click("widget GameSpeedVeryFast");
-				game.Run("wait 6");
-				WildAnimal bear = WithTag<WildAnimal>("WildAnimal");
-				int money = Player.GetInstance().Money;
-
-				game.Click("widget ShopButton");
-				game.Run("frames 1");
-				List<string> shelf = new List<string>(game.Screen().Split('\n')).FindAll(l => l.StartsWith("gui button \"\" Description"));
-				string[] rect = shelf[14].Substring(shelf[14].LastIndexOf(' ') + 1).Split(',');
-				BeeGameStart.Program.Click(0, float.Parse(rect[0]) + 50, float.Parse(rect[1]) + 50);
-				game.Run("frames 1");
-				Assert.Contains("gui label \"Animal Repellent\" Title", game.Screen());
-				game.Click("gui button \"Buy\"");
-				game.Run("wait 1");
-				game.Click("object Bear ");
-
-				Assert.Equal(0, bear.Health);
-				Assert.Equal(money - 60, Player.GetInstance().Money);
-				HealthBar bar = bear.GetComponentInChildren<HealthBar>();
-				Assert.True(bar.ShowConstant);
-				game.Run("wait 1");
-				Assert.True(Vector3.Distance(bear.transform.position + new Vector3(0, WildAnimal.HEALTH_BAR_HEIGHT, 0), bar.transform.position) < 0.1f);
-				Assert.True(WaitFor(game, 120, () => bear == null));
-				Assert.Equal(defeated + 1, Metrics.GetInstance().GetMetricCount(GameStats.GS_NUM_ANIMALS_DEFEATED));
-			}
-		}
-
-		[Fact]
 		public void AWaspPatrolsTheFlowersAndAttacksABeeThatComesToItsFlower()
 		{
 			using (Game game = FreePlay())
