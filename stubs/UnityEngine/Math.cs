@@ -281,6 +281,20 @@ namespace UnityEngine
 		public Vector3 min { get { return mCenter - mExtents; } }
 		public Vector3 max { get { return mCenter + mExtents; } }
 
+		// a local box through a transform, as the world box around it
+		internal Bounds Through(Transform t)
+		{
+			Vector3 lo = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+			Vector3 hi = -lo;
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 w = t.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z));
+				lo = new Vector3(Math.Min(lo.x, w.x), Math.Min(lo.y, w.y), Math.Min(lo.z, w.z));
+				hi = new Vector3(Math.Max(hi.x, w.x), Math.Max(hi.y, w.y), Math.Max(hi.z, w.z));
+			}
+			return new Bounds((lo + hi) * 0.5f, hi - lo);
+		}
+
 		public bool Intersects(Bounds o)
 		{
 			return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y

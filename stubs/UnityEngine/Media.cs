@@ -95,17 +95,7 @@ namespace UnityEngine
 			{
 				MeshFilter filter = GetComponent<MeshFilter>();
 				Bounds local = (filter == null || filter.mesh == null) ? new Bounds(Vector3.zero, Vector3.zero) : filter.mesh.bounds;
-				Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-				Vector3 max = -min;
-				for (int i = 0; i < 8; i++)
-				{
-					Vector3 corner = new Vector3((i & 1) == 0 ? local.min.x : local.max.x,
-						(i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z);
-					Vector3 w = transform.TransformPoint(corner);
-					min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
-					max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
-				}
-				return new Bounds((min + max) * 0.5f, max - min);
+				return local.Through(transform);
 			}
 		}
 	}

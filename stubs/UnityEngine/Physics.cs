@@ -22,24 +22,7 @@ namespace UnityEngine
 		// the shape in local space, as a box (spheres answer their own ray test)
 		internal abstract Bounds LocalBounds();
 
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds local = LocalBounds();
-				Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-				Vector3 max = -min;
-				for (int i = 0; i < 8; i++)
-				{
-					Vector3 corner = new Vector3((i & 1) == 0 ? local.min.x : local.max.x,
-						(i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z);
-					Vector3 w = transform.TransformPoint(corner);
-					min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
-					max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
-				}
-				return new Bounds((min + max) * 0.5f, max - min);
-			}
-		}
+		public Bounds bounds { get { return LocalBounds().Through(transform); } }
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{

@@ -1,6 +1,7 @@
 // Test helpers: a fresh game through the start, driven by the start's own commands.
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using BeeGameStart;
 using UnityEngine;
 using Xunit;
@@ -22,6 +23,31 @@ namespace BeeGame.Tests
 			InGame.ResumeClicked = false;
 			InGame.DemoClicked = false;
 			Program.Boot();
+		}
+
+		// a Free Play game in its first spring, the season dialog closed and the hive risen out of the ground
+		public static Game FreePlay()
+		{
+			Game game = new Game();
+			game.Run("frames 2");
+			game.Click("gui button \"Free Play!\"");
+			game.Run("frames 4");
+			game.Click("widget SpringClose");
+			game.Run("wait 2");
+			return game;
+		}
+
+		public static Hive PlayerHive()
+		{
+			return World.GetInstance().GetPlayerHives()[0];
+		}
+
+		// the text of a widget on screen
+		public string Widget(string name)
+		{
+			Match m = Regex.Match(Screen(), "widget " + name + " \"([^\"]*)\"");
+			Assert.True(m.Success, name + " not shown");
+			return m.Groups[1].Value;
 		}
 
 		// runs the commands, one a line, and returns what they printed

@@ -7,33 +7,9 @@ namespace BeeGame.Tests
 	// Hives, bees and the beekeeper (issue: hives, bees and the beekeeper).
 	public class HiveTests
 	{
-		// a Free Play game in its first spring, the season dialog closed and the hive risen out of the ground
-		private static Game FreePlay()
-		{
-			Game game = new Game();
-			game.Run("frames 2");
-			game.Click("gui button \"Free Play!\"");
-			game.Run("frames 4");
-			game.Click("widget SpringClose");
-			game.Run("wait 2");
-			return game;
-		}
-
-		private static Hive TheHive()
-		{
-			return World.GetInstance().GetPlayerHives()[0];
-		}
-
 		private static BeeKeeper TheBeeKeeper()
 		{
 			return GameObject.Find("bee_keeper").GetComponent<BeeKeeper>();
-		}
-
-		private static string Widget(Game game, string name)
-		{
-			Match m = Regex.Match(game.Screen(), "widget " + name + " \"([^\"]*)\"");
-			Assert.True(m.Success, name + " not shown");
-			return m.Groups[1].Value;
 		}
 
 		private static float WidgetWidth(Game game, string name)
@@ -46,7 +22,7 @@ namespace BeeGame.Tests
 		// clicks the cells of the dance a dance option shows under its name, last cell first
 		private static void DanceOption(Game game, string option)
 		{
-			string[] cells = Widget(game, option).Split(new string[] { "\\n" }, System.StringSplitOptions.None)[1].Split(' ');
+			string[] cells = game.Widget(option).Split(new string[] { "\\n" }, System.StringSplitOptions.None)[1].Split(' ');
 			for (int i = cells.Length - 1; i >= 0; i--)
 			{
 				game.Click("widget DanceButton" + cells[i] + " ");
@@ -64,29 +40,29 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheHiveMenuShowsTheHiveAndItsBeesWhileTheGamePauses()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				TheHive().Data.mColor = 0;
+				Game.PlayerHive().Data.mColor = 0;
 				game.Click("object Hive ");
 				Assert.Equal(0, Time.timeScale);
 				Assert.Equal(119, WidgetWidth(game, "HiveHealthColor"));
 				Assert.Equal(119, WidgetWidth(game, "QueenHealthColor"));
 				Assert.Equal(24, WidgetWidth(game, "HiveSizeColor"));
-				float water = TheHive().Water / TheHive().MaxWater * 119;
+				float water = Game.PlayerHive().Water / Game.PlayerHive().MaxWater * 119;
 				Assert.InRange(WidgetWidth(game, "WaterColor"), water - 1, water + 1);
-				Assert.Equal("Honey Filled:  0", Widget(game, "HoneyBorder"));
-				Assert.Equal("400 oz.", Widget(game, "PollenAmount"));
-				Assert.Equal("400 oz.", Widget(game, "NectarAmount"));
-				Assert.Equal(TheHive().Propolis + " oz.", Widget(game, "PropolisAmount"));
-				Assert.Equal("Brown", Widget(game, "HiveIcon"));
+				Assert.Equal("Honey Filled:  0", game.Widget("HoneyBorder"));
+				Assert.Equal("400 oz.", game.Widget("PollenAmount"));
+				Assert.Equal("400 oz.", game.Widget("NectarAmount"));
+				Assert.Equal(Game.PlayerHive().Propolis + " oz.", game.Widget("PropolisAmount"));
+				Assert.Equal("Brown", game.Widget("HiveIcon"));
 				Vector2 slot = game.Find("widget BeeButton1 ");
 				game.Run("move " + slot.x + " " + slot.y + "\nframes 1");
-				Assert.Equal("Command your Worker Bee", Widget(game, "MHToolTip"));
+				Assert.Equal("Command your Worker Bee", game.Widget("MHToolTip"));
 				Assert.DoesNotContain("widget BeeButton4 ", game.Screen());
 
 				game.Click("widget ColorButtonRed");
-				Assert.Equal("Red", Widget(game, "HiveIcon"));
-				Assert.Equal(2, TheHive().Data.mColor);
+				Assert.Equal("Red", game.Widget("HiveIcon"));
+				Assert.Equal(2, Game.PlayerHive().Data.mColor);
 				game.Click("widget CloseButton");
 				Assert.Equal(1, Time.timeScale);
 				Assert.DoesNotContain("widget HiveBackground", game.Screen());
@@ -96,17 +72,17 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AnEmptyBeeSlotMakesAWorkerAfterItsTimeWithItsAlert()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("object Hive ");
 				game.Click("widget BeeButton2 ");
 				game.Click("widget CreateWorkerButton");
 				Assert.DoesNotContain("widget CreateBackground", game.Screen());
-				Assert.Equal(350, TheHive().GetTotalPollenInt());
+				Assert.Equal(350, Game.PlayerHive().GetTotalPollenInt());
 				game.Run("wait 14");
-				Assert.Equal(1, TheHive().GetNumWorkerBees());
+				Assert.Equal(1, Game.PlayerHive().GetNumWorkerBees());
 				game.Run("wait 1.5");
-				Assert.Equal(2, TheHive().GetNumWorkerBees());
+				Assert.Equal(2, Game.PlayerHive().GetNumWorkerBees());
 				Assert.Contains("object AlertWorkerCreated ", game.Screen());
 				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_MADE));
 			}
@@ -127,20 +103,20 @@ namespace BeeGame.Tests
 				Assert.Contains("widget CreateWorkerButton", game.Screen());
 				Assert.DoesNotContain("widget CreateGuardButton", game.Screen());
 			}
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("object Hive ");
 				game.Click("widget BeeButton2 ");
 				Assert.Contains("widget CreateGuardButton", game.Screen());
 				game.Click("widget CreateCloseButton");
 
-				TheHive().RemoveActiveQueenBee();
+				Game.PlayerHive().RemoveActiveQueenBee();
 				game.Click("object Hive ");
 				game.Click("widget BeeButton2 ");
 				Assert.DoesNotContain("widget CreateBackground", game.Screen());
 				game.Click("widget CloseButton");
 			}
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				World.GetInstance().ChangeSeason();
 				World.GetInstance().ChangeSeason();
@@ -154,22 +130,22 @@ namespace BeeGame.Tests
 		[Fact]
 		public void DancingTheCellsAnOptionShowsSendsTheWorkerToTheClover()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("object Hive ");
 				game.Click("widget BeeButton1 ");
-				Assert.Equal("Worker", Widget(game, "BeeDanceMenuBackground"));
-				Assert.StartsWith("Flower\\n", Widget(game, "BeeDance3"));
-				Assert.Equal(string.Empty, Widget(game, "DanceButton5"));
+				Assert.Equal("Worker", game.Widget("BeeDanceMenuBackground"));
+				Assert.StartsWith("Flower\\n", game.Widget("BeeDance3"));
+				Assert.Equal(string.Empty, game.Widget("DanceButton5"));
 				DanceOption(game, "BeeDance3");
-				Assert.Equal("*", Widget(game, "DanceButton5"));
+				Assert.Equal("*", game.Widget("DanceButton5"));
 				game.Run("wait 1");
-				Assert.StartsWith("Clover\\n", Widget(game, "BeeDance3"));
+				Assert.StartsWith("Clover\\n", game.Widget("BeeDance3"));
 				DanceOption(game, "BeeDance3");
 				game.Run("wait 1");
 				Assert.DoesNotContain("widget BeeDanceMenuBackground", game.Screen());
 				Assert.Equal(1, Time.timeScale);
-				Bee bee = TheHive().GetWorkerBees()[0];
+				Bee bee = Game.PlayerHive().GetWorkerBees()[0];
 				Assert.Equal("Clover", bee.BeeTask);
 				Assert.IsType<BeeCollectGlobalState>(bee.SaveData.mStateMachine.GlobalState);
 			}
@@ -178,16 +154,16 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AnUnknownDanceIsRefusedAndAGuardsAttackDanceOpensItsTargets()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("object Hive ");
 				game.Click("widget BeeButton1 ");
 				Dance(game, 1, 2, 3, 5, 7);
 				game.Run("wait 1");
-				Assert.Equal("Worker", Widget(game, "BeeDanceMenuBackground"));
-				Assert.StartsWith("Flower\\n", Widget(game, "BeeDance3"));
-				Assert.Equal(string.Empty, Widget(game, "DanceButton1"));
-				Assert.IsType<BeeGlobalState>(TheHive().GetWorkerBees()[0].SaveData.mStateMachine.GlobalState);
+				Assert.Equal("Worker", game.Widget("BeeDanceMenuBackground"));
+				Assert.StartsWith("Flower\\n", game.Widget("BeeDance3"));
+				Assert.Equal(string.Empty, game.Widget("DanceButton1"));
+				Assert.IsType<BeeGlobalState>(Game.PlayerHive().GetWorkerBees()[0].SaveData.mStateMachine.GlobalState);
 				game.Click("widget DanceCloseButton");
 
 				game.Click("object Hive ");
@@ -195,14 +171,14 @@ namespace BeeGame.Tests
 				game.Click("widget CreateGuardButton");
 				game.Click("widget GameSpeedVeryFast");
 				game.Run("wait 8");
-				Bee guard = TheHive().GetGuardBees()[0];
+				Bee guard = Game.PlayerHive().GetGuardBees()[0];
 				game.Click("object Hive ");
 				game.Click("widget BeeButton2 ");
-				Assert.Equal("Guard", Widget(game, "BeeDanceMenuBackground"));
-				Assert.StartsWith("Attack\\n", Widget(game, "BeeDance4"));
+				Assert.Equal("Guard", game.Widget("BeeDanceMenuBackground"));
+				Assert.StartsWith("Attack\\n", game.Widget("BeeDance4"));
 				DanceOption(game, "BeeDance4");
 				game.Run("wait 1");
-				Assert.StartsWith("Bee\\n", Widget(game, "BeeDance3"));
+				Assert.StartsWith("Bee\\n", game.Widget("BeeDance3"));
 				DanceOption(game, "BeeDance3");
 				game.Run("wait 1");
 				Assert.Equal("Wild Bee", guard.BeeTask);
@@ -213,9 +189,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void CommandedWorkersGatherPollinateAndDepositWhatTheHiveMenuShows()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = TheHive();
+				Hive hive = Game.PlayerHive();
 				Water water = World.GetInstance().GetWater()[0];
 				game.Click("widget GameSpeedVeryFast");
 				game.Click("object Hive ");
@@ -229,7 +205,7 @@ namespace BeeGame.Tests
 				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_POLLEN_COLLECTED) > 0);
 				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NECTOR_COLLECTED) > 0);
 				game.Click("object Hive ");
-				Assert.Equal(hive.GetTotalPollenInt() + " oz.", Widget(game, "PollenAmount"));
+				Assert.Equal(hive.GetTotalPollenInt() + " oz.", game.Widget("PollenAmount"));
 				Assert.True(hive.GetTotalPollenInt() > 400 && hive.GetTotalNectarInt() > 400);
 
 				float hiveWater = hive.Water;
@@ -245,7 +221,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheBeekeeperWalksToAClickedNodeMarkedByTheRedDot()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("object bee_keeper ");
 				game.Run("click 700 500");
@@ -262,14 +238,14 @@ namespace BeeGame.Tests
 		[Fact]
 		public void CollectedHoneyBarsBecomeJarsThatTheSeasonPaysFor()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = TheHive();
+				Hive hive = Game.PlayerHive();
 				hive.AddHoneyDrops(FlowerType.CLOVER, 20);
 				hive.AddHoneyDrops(FlowerType.CLOVER, 20);
 				hive.AddHoneyDrops(FlowerType.CLOVER, 10);
 				game.Click("object Hive ");
-				Assert.Equal("Honey Filled:  2", Widget(game, "HoneyBorder"));
+				Assert.Equal("Honey Filled:  2", game.Widget("HoneyBorder"));
 				game.Click("widget CollectFromHiveButton");
 				game.Run("wait 4");
 				Assert.Contains("object ProgressBar ", game.Screen());
@@ -286,9 +262,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheBeekeeperRepairsReinforcesAndTakesOutASpentMiteStrip()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = TheHive();
+				Hive hive = Game.PlayerHive();
 				game.Click("object Hive ");
 				Assert.DoesNotContain("widget RepairHiveButton", game.Screen());
 				Assert.DoesNotContain("widget ReinforceHiveButton", game.Screen());
@@ -318,9 +294,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ASuperFromTheBeekeeperGivesTheHiveASlotForOneMoreBee()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = TheHive();
+				Hive hive = Game.PlayerHive();
 				TheBeeKeeper().OnHandleItem(ProductManager.Instance.GetUpgradeProduct(7), hive);
 				game.Run("wait 6");
 				Assert.Contains("object ProgressBar ", game.Screen());
@@ -336,9 +312,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ASwarmingBeeTheBeekeeperCollectsStaysWithTheHiveAndOneLeftAloneDies()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = TheHive();
+				Hive hive = Game.PlayerHive();
 				hive.Water = 0;
 				hive.CalculateSwarmChance();
 				hive.TryToSwarm();
@@ -372,14 +348,14 @@ namespace BeeGame.Tests
 		[Fact]
 		public void WaterAndFlowerDialogsShowTheirGaugesAndRefillSendsTheBeekeeper()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Water water = World.GetInstance().GetWater()[0];
 				water.WaterAmount = water.StartWaterAmount * 0.4f;
 				game.Click("object Water ");
 				Assert.Equal(0, Time.timeScale);
-				Assert.Equal("Birdbath", Widget(game, "ResourceBackground"));
-				Assert.Equal("Water:", Widget(game, "ResourceGuageBorder1"));
+				Assert.Equal("Birdbath", game.Widget("ResourceBackground"));
+				Assert.Equal("Water:", game.Widget("ResourceGuageBorder1"));
 				Assert.Equal(95, WidgetWidth(game, "ResourceGuageBar1"));
 				game.Click("widget ResourceButton");
 				Assert.Equal(1, Time.timeScale);
@@ -387,9 +363,9 @@ namespace BeeGame.Tests
 				Assert.Equal(water.StartWaterAmount, water.WaterAmount);
 
 				game.Click("object Clover ");
-				Assert.Equal("Clover", Widget(game, "ResourceBackground"));
-				Assert.Equal("Nectar:", Widget(game, "ResourceGuageBorder1"));
-				Assert.Equal("Pollen:", Widget(game, "ResourceGuageBorder2"));
+				Assert.Equal("Clover", game.Widget("ResourceBackground"));
+				Assert.Equal("Nectar:", game.Widget("ResourceGuageBorder1"));
+				Assert.Equal("Pollen:", game.Widget("ResourceGuageBorder2"));
 				Assert.DoesNotContain("widget ResourceButton ", game.Screen());
 				game.Click("widget ResourceCloseButton");
 				Assert.Equal(1, Time.timeScale);
@@ -399,9 +375,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheHiveMakesHoneyFromAsMuchPollenAsNectarOfAFlower()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = TheHive();
+				Hive hive = Game.PlayerHive();
 				game.Click("widget GameSpeedPaused");
 				float drops = hive.HiveTotalHoneyDrops();
 				hive.AddHoneyNectorRecived(FlowerType.CLOVER, 10);

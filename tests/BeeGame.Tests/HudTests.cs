@@ -7,35 +7,17 @@ namespace BeeGame.Tests
 	// The in-game HUD and its buttons (issue: the start, the scenes, the data files and the menus).
 	public class HudTests
 	{
-		// a Free Play game in its first spring, the season dialog closed
-		private static Game FreePlay()
-		{
-			Game game = new Game();
-			game.Run("frames 2");
-			game.Click("gui button \"Free Play!\"");
-			game.Run("frames 4");
-			game.Click("widget SpringClose");
-			return game;
-		}
-
-		private static string Widget(Game game, string name)
-		{
-			Match m = Regex.Match(game.Screen(), "widget " + name + " \"([^\"]*)\"");
-			Assert.True(m.Success, name + " not shown");
-			return m.Groups[1].Value;
-		}
-
 		[Fact]
 		public void TheClockCountsTheSeasonDownBesideSeasonMoneyPropolisAndRoyalJelly()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Run("wait 10");
-				Assert.Matches("^09:[45][0-9]$", Widget(game, "Clock"));
-				Assert.Equal("SPRING", Widget(game, "SeasonLabel"));
-				Assert.Equal(Player.GetInstance().Money.ToString(), Widget(game, "Money"));
-				Assert.Equal(Player.GetInstance().Propolis.ToString(), Widget(game, "Propolis"));
-				Assert.Equal(Player.GetInstance().RoyalJelly.ToString(), Widget(game, "RoyalJelly"));
+				Assert.Matches("^09:[45][0-9]$", game.Widget("Clock"));
+				Assert.Equal("SPRING", game.Widget("SeasonLabel"));
+				Assert.Equal(Player.GetInstance().Money.ToString(), game.Widget("Money"));
+				Assert.Equal(Player.GetInstance().Propolis.ToString(), game.Widget("Propolis"));
+				Assert.Equal(Player.GetInstance().RoyalJelly.ToString(), game.Widget("RoyalJelly"));
 			}
 		}
 
@@ -47,7 +29,7 @@ namespace BeeGame.Tests
 				game.Run("frames 2");
 				game.Click("gui button \"Play!\"");
 				game.Run("frames 4");
-				Assert.Equal("TUTORIAL", Widget(game, "SeasonLabel"));
+				Assert.Equal("TUTORIAL", game.Widget("SeasonLabel"));
 				Assert.DoesNotContain("widget Clock", game.Screen());
 				Assert.DoesNotContain("widget ShopButton", game.Screen());
 			}
@@ -75,7 +57,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheSpeedButtonsSetTheGameSpeed()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("widget GameSpeedFast");
 				Assert.Equal(2, Time.timeScale);
@@ -91,7 +73,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void PauseResumeOptionsAndMainMenuDoTheirWork()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("widget GameSpeedFast");
 				game.Click("widget PauseButton");
@@ -115,7 +97,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheNextGameTakesClicksAfterLeavingFromTheOptions()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Click("widget OptionsButton");
 				game.Click("widget MainMenuButton");
@@ -132,7 +114,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void KeysScrollTheCameraOutsideTheFirstSpring()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Transform camera = Camera.main.transform;
 				Vector3 start = camera.position;

@@ -13,17 +13,6 @@ namespace BeeGame.Tests
 	{
 		private static InGame InGameOf() { return Camera.main.GetComponent<InGame>(); }
 
-		// a Free Play game in its first spring, the season dialog closed
-		private static Game FreePlay()
-		{
-			Game game = new Game();
-			game.Run("frames 2");
-			game.Click("gui button \"Free Play!\"");
-			game.Run("frames 4");
-			game.Click("widget SpringClose");
-			return game;
-		}
-
 		// a new game's tutorial spring, the tutorial dialog closed
 		private static Game NewGame()
 		{
@@ -66,7 +55,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheSeasonEndsWithItsStatisticsAndContinueLoadsTheNextSeason()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				game.Run("wait 3");
 				Assert.DoesNotContain("ActiveMissionButton", game.Screen());
@@ -132,7 +121,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheSeasonPaysForHoneyJarsAndFullHoneyBars()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Player player = Player.GetInstance();
 				player.AddHoneyJar(0);
@@ -172,7 +161,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ContinueRebuildsTheUsersSavedWorldAfterARestart()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				// users.bcs names the user whose folder holds the saves
 				Users.GetInstance().CurrentUserName = "Ann";
@@ -277,9 +266,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AMissionShowsInItsSeasonWhenItsTimeAndMetricsAllow()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Mission mission = MakeMission("<Tutorial Name='T'><Requirements><Time Year='1' Passed='1' Season='SPRING'/>" +
+				Mission mission = MakeMission("<Tutorial Name='T'><Requirements><Time Year='1' Passed='3' Season='SPRING'/>" +
 					"<Metric Type='0' Value='2' Comparison='&gt;='/><Metric Type='3' Value='0' Comparison='=='/></Requirements></Tutorial>");
 				Assert.True(mission.IsThisLevel());
 				Assert.False(MakeMission("<Tutorial Name='L'><Requirements><Time Year='1' Passed='0' Season='SUMMER'/></Requirements></Tutorial>").IsThisLevel());
@@ -301,7 +290,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AMissionCompletesOnceWhenItsSeasonAndGameMetricsHold()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Mission mission = MakeMission("<Tutorial Name='T'><Conditions><Metric_Global Type='4' Value='0' Comparison='&gt;'/>" +
 					"<Metric Type='4' Value='10' Comparison='&lt;'/><Metric Type='1' Value='1' Comparison='!='/></Conditions>" +
@@ -327,7 +316,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void YearOnesSeasonsAreScriptedAndLaterYearsRandom()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				EndSeason(game);
 				Continue(game, "Summer");
@@ -357,7 +346,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ClickingTheMinimapMovesTheCameraThere()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Transform camera = Camera.main.transform;
 				Vector3 start = camera.position;

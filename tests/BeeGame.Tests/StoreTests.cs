@@ -9,18 +9,6 @@ namespace BeeGame.Tests
 		// shelf places of Products.xml's products
 		private const int HIVE = 0, BEETLE_STRIP = 4, SUPER = 6, QUEEN = 8, WORKER = 9, BIRD_BATH = 11, SMOKER = 13, CLOVER = 15, REPELLENT = 16;
 
-		// a Free Play game in its first spring, the season dialog closed
-		private static Game FreePlay()
-		{
-			Game game = new Game();
-			game.Run("frames 2");
-			game.Click("gui button \"Free Play!\"");
-			game.Run("frames 4");
-			game.Click("widget SpringClose");
-			game.Run("wait 2");
-			return game;
-		}
-
 		private static void OpenStore(Game game)
 		{
 			game.Click("widget ShopButton");
@@ -56,15 +44,10 @@ namespace BeeGame.Tests
 			return game.Screen().Contains(prefix + " " + at.x + "," + at.y);
 		}
 
-		private static Hive PlayerHive()
-		{
-			return World.GetInstance().GetPlayerHives()[0];
-		}
-
 		[Fact]
 		public void TheShopButtonOpensTheStoreWhoseItemsShowTheirNamePriceAndDescription()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				OpenStore(game);
 				Assert.Equal(0, Time.timeScale);
@@ -91,7 +74,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void BuyTakesThePriceOnlyWhenThePlayerHasTheMoney()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Player.GetInstance().Money = 100;
 				OpenStore(game);
@@ -113,7 +96,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void HivesAndWaterCannotBeBoughtPast24()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				InGame inGame = Camera.main.GetComponent<InGame>();
 				for (int i = 1; i < 24; i++)
@@ -140,7 +123,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ABoughtHiveFollowsThePointerAndIsBuiltWhereItIsPlaced()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				int hives = World.GetInstance().GetNumHives();
 				Vector2 at = FreeGround();
@@ -161,7 +144,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AWaterSourceOrFlowerJoinsTheWorldOnceBuilt()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				int water = World.GetInstance().GetWater().Count;
 				int flowers = World.GetInstance().GetFlowers().Count;
@@ -179,7 +162,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void PlacingOnAnOccupiedNodeOrARightClickCancelsWithARefund()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				int money = Player.GetInstance().Money;
 				Vector2 hive = game.Find("object Hive Hive");
@@ -203,7 +186,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheBeeKeeperWalksToTheHiveAndPutsTheSuperAndTheStripOnIt()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Vector2 hive = game.Find("object Hive Hive");
 				BeeKeeper keeper = GameObject.FindGameObjectWithTag("BeeKeeper").GetComponent<BeeKeeper>();
@@ -214,22 +197,22 @@ namespace BeeGame.Tests
 				game.Run("click " + hive.x + " " + hive.y + "\nwait 3");
 				Assert.NotEqual(start, keeper.Position);
 				Assert.True(keeper.Progress.ShowConstant);
-				Assert.Equal(1, PlayerHive().Size);
+				Assert.Equal(1, Game.PlayerHive().Size);
 				game.Run("wait 5");
-				Assert.Equal(2, PlayerHive().Size);
-				Assert.False(PlayerHive().HasBeetleStrip());
+				Assert.Equal(2, Game.PlayerHive().Size);
+				Assert.False(Game.PlayerHive().HasBeetleStrip());
 				game.Run("wait 4");
 				Assert.False(keeper.Progress.ShowConstant);
-				Assert.True(PlayerHive().HasBeetleStrip());
+				Assert.True(Game.PlayerHive().HasBeetleStrip());
 			}
 		}
 
 		[Fact]
 		public void AHiveThatCannotTakeTheBeesOrARightClickCancelsWithARefund()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive target = PlayerHive();
+				Hive target = Game.PlayerHive();
 				Vector2 hive = game.Find("object Hive Hive");
 				int money = Player.GetInstance().Money;
 				Buy(game, QUEEN, hive);
@@ -257,7 +240,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheSmokerDestroysAWildHiveAndTheRepellentDrivesOffAnAnimal()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				InGame inGame = Camera.main.GetComponent<InGame>();
 				Hive wild = inGame.CreateWildHive(new HiveSaveData(), HiveType.ht_WildHive);

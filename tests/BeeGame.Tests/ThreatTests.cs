@@ -10,19 +10,6 @@ namespace BeeGame.Tests
 	// on, so these tests hand them to the game's own spawners (as InGame.LoadEvent does) in a Free Play spring.
 	public class ThreatTests
 	{
-		private static Game FreePlay()
-		{
-			Game game = new Game();
-			game.Run("frames 2");
-			game.Click("gui button \"Free Play!\"");
-			game.Run("frames 4");
-			game.Click("widget SpringClose");
-			game.Run("frames 1");
-			return game;
-		}
-
-		private static Hive PlayerHive() { return World.GetInstance().GetPlayerHives()[0]; }
-
 		private static T Spawner<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
 		private static T WithTag<T>(string tag) where T : Component
@@ -85,9 +72,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void APossumComesAtItsTimeWithItsAlertHurtsTheHiveTakesAJarOfHoneyAndGoesHome()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = PlayerHive();
+				Hive hive = Game.PlayerHive();
 				hive.AddHoneyDrops(FlowerType.CLOVER, 3 * Hive.HONEY_DROPS_PER_JAR);
 				game.Click("widget GameSpeedVeryFast");
 				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(4, "2");
@@ -112,7 +99,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AWaspPatrolsTheFlowersAndAttacksABeeThatComesToItsFlower()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Spawner<WaspSpawner>("WaspSpawner").ScheduledSpawn(1, string.Empty);
 				game.Run("wait 2");
@@ -120,10 +107,10 @@ namespace BeeGame.Tests
 				MapEntity flower = ((WaspGlobalState)wasp.SaveData.mStateMachine.GlobalState).Commands[0].mTarget;
 				Assert.Contains(flower as Flower, World.GetInstance().GetFlowers());
 
-				Bee worker = PlayerHive().GetWorkerBees()[0];
+				Bee worker = Game.PlayerHive().GetWorkerBees()[0];
 				List<BeeCommand> commands = new List<BeeCommand>();
 				commands.Add(new BeeCommand(flower, BeeCommandTypes.GATHER_FLOWER));
-				commands.Add(new BeeCommand(PlayerHive(), BeeCommandTypes.DEPOSIT_GOODS));
+				commands.Add(new BeeCommand(Game.PlayerHive(), BeeCommandTypes.DEPOSIT_GOODS));
 				worker.SetCurrentState(null);
 				worker.SetGlobalState(new BeeGlobalState(worker, worker.SaveData.mStateMachine, commands));
 				game.Click("widget GameSpeedVeryFast");
@@ -135,9 +122,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ABeetleInvadesTheHiveAndHurtsItUntilTheBeekeeperCleansIt()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = PlayerHive();
+				Hive hive = Game.PlayerHive();
 				Spawner<CritterSpawner>("MiteSpawner").ScheduledSpawn(1, "0");
 				game.Run("wait 2");
 				Assert.Contains("object AlertBeetleAttack", game.Screen());
@@ -159,9 +146,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ABeetleStripKeepsBeetlesOutButNotMites()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = PlayerHive();
+				Hive hive = Game.PlayerHive();
 				hive.AddPowerup(ProductManager.Instance.GetApplicationProduct(5));
 				CritterSpawner critters = Spawner<CritterSpawner>("MiteSpawner");
 				critters.ScheduledSpawn(1, "0");
@@ -180,9 +167,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AWildHiveSendsAWildBeeAgainstThePlayersHiveWhereTheBeesInsideKillIt()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = PlayerHive();
+				Hive hive = Game.PlayerHive();
 				Hive wild = WildHive();
 				game.Click("widget GameSpeedVeryFast");
 				Assert.True(WaitFor(game, 70, () => WildBee() != null));
@@ -200,7 +187,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void SmokingOutAWildHiveKillsItsWildBees()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Hive wild = WildHive();
 				game.Click("widget GameSpeedVeryFast");
@@ -214,9 +201,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AGuardBeeGoesForAnAnimalThatComesToItsHiveAndHurtsIt()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Bee guard = Guard(PlayerHive());
+				Bee guard = Guard(Game.PlayerHive());
 				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(1, "2");
 				game.Click("widget GameSpeedVeryFast");
 				Assert.True(WaitFor(game, 60, () => guard.SaveData.mStateMachine.CurrentState is BeeAttack));
@@ -228,11 +215,11 @@ namespace BeeGame.Tests
 		[Fact]
 		public void AWorkerSentAgainstAWaspByTheAttackDanceDiesFightingAndIsCounted()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				Spawner<WaspSpawner>("WaspSpawner").ScheduledSpawn(1, string.Empty);
 				game.Run("wait 2");
-				Bee worker = PlayerHive().GetWorkerBees()[0];
+				Bee worker = Game.PlayerHive().GetWorkerBees()[0];
 				worker.SetCurrentState(null);
 				worker.SetGlobalState(new BeeAttackGlobalState(BeeDanceType.Attack_Wasp));
 				game.Click("widget GameSpeedVeryFast");
@@ -244,7 +231,7 @@ namespace BeeGame.Tests
 		[Fact]
 		public void TheWeatherStaysWithinTheLevelsBoundsAndKeepsThemThroughASave()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
 				// year 1 spring: water 40 to 60, temperature 65 to 75
 				Weather weather = World.GetInstance().WorldWeather;
@@ -273,9 +260,9 @@ namespace BeeGame.Tests
 		[Fact]
 		public void ColdWeatherSlowsTheBeesAndShowsTheColdAlertOnTheHive()
 		{
-			using (Game game = FreePlay())
+			using (Game game = Game.FreePlay())
 			{
-				Hive hive = PlayerHive();
+				Hive hive = Game.PlayerHive();
 				Bee worker = hive.GetWorkerBees()[0];
 				float warm = worker.GetCalculatedVelocity();
 				Weather weather = World.GetInstance().WorldWeather;
