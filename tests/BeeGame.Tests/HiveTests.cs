@@ -292,6 +292,34 @@ namespace BeeGame.Tests
 		}
 
 		[Fact]
+		public void SplittingTakesTheSpareQueenAndHalfTheWorkersToAnEmptyHive()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Hive hive = Game.PlayerHive();
+				InGame inGame = Camera.main.GetComponent<InGame>();
+				game.Click("object Hive ");
+				Assert.DoesNotContain("widget SplitHiveButton", game.Screen());
+				game.Click("widget CloseButton");
+
+				hive.AddWorkerBee(inGame.CreateBeeWorker(new BeeSaveData(), hive));
+				hive.AddQueenBee(inGame.CreateBeeQueen(new BeeSaveData(), BeeType.QUEEN_REGULAR));
+				Hive empty = inGame.CreateHive(new HiveSaveData(), HiveType.ht_Player, 1);
+				empty.SetPositionAndNode(inGame.CurrentGrid.GetNode(12 * inGame.CurrentGrid.Depth + 18));
+				World.GetInstance().AddHive(empty);
+				game.Click("object Hive ");
+				game.Click("widget SplitHiveButton");
+				game.Run("wait 4");
+				Assert.Contains("object ProgressBar ", game.Screen());
+				game.Run("wait 25");
+				Assert.True(empty.HasQueenBee());
+				Assert.Equal(1, empty.GetNumWorkerBees());
+				Assert.Equal(1, hive.GetNumWorkerBees());
+				Assert.Null(hive.GetInactiveQueen());
+			}
+		}
+
+		[Fact]
 		public void ASuperFromTheBeekeeperGivesTheHiveASlotForOneMoreBee()
 		{
 			using (Game game = Game.FreePlay())

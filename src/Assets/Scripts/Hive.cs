@@ -1665,6 +1665,12 @@ public class Hive : MapEntity
 		return mQueen;
 	}
 	
+	// a hive of the player's with no queen and no bees, where a split can go
+	private Hive GetEmptyHive()
+	{
+		return World.GetInstance().GetPlayerHives().Find(delegate(Hive hive) { return !hive.HasQueenBee() && hive.TotalNumBees == 0; });
+	}
+	
 	public bool HasQueenBee()
 	{
 		return mHiveData.mQueenBee != null;
@@ -2039,6 +2045,12 @@ public class Hive : MapEntity
 				if (mMenu.FindElement("RemoveMiteStripButton", ref mHoneyElement))
 				{
 					mHoneyElement.SetEnabled(NeedsMiteStripRemoved());
+				}
+				
+				mHoneyElement = null;
+				if (mMenu.FindElement("SplitHiveButton", ref mHoneyElement))
+				{
+					mHoneyElement.SetEnabled(GetInactiveQueen() != null && GetEmptyHive() != null);
 				}
 				
 				List<BeeType> mBeesInContruction = GetListBeesInContruction();
@@ -2825,6 +2837,14 @@ public class Hive : MapEntity
 		else if (element.Name == "RemoveMiteStripButton")
 		{
 			mBeeKeeper.AddCommand(BeeKeeperCommandType.bkc_Remove_Mite_Strip, this, GetAccessNode());
+		}
+		else if (element.Name == "SplitHiveButton" && GetInactiveQueen() != null && GetEmptyHive() != null)
+		{
+			// the spare queen and half the workers go to an empty hive
+			List<Bee> mSplitBees = GetWorkerBees().GetRange(0, GetNumWorkerBees() / 2);
+			mSplitBees.Add(GetInactiveQueen());
+			mBeeKeeper.GatherBeesToTransfer(this, mSplitBees);
+			mBeeKeeper.DeliverBees(GetEmptyHive(), mSplitBees);
 		}
 	}
 	#endregion

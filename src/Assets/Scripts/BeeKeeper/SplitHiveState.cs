@@ -21,6 +21,9 @@ public class SplitHiveState : BasicState
     public override void Enter()
     {
         mGatherTime = 0.0f;
+        BeeKeeper expBK = (Entity as BeeKeeper);
+        expBK.Progress.ShowConstant = true;
+        expBK.Progress.UpdateTexture( 0f, TRANSFER_TIME );
     }
 	
 	public override void Update (float elapsed)
@@ -31,6 +34,7 @@ public class SplitHiveState : BasicState
         }
 
         mGatherTime += elapsed;
+        (Entity as BeeKeeper).Progress.UpdateTexture( mGatherTime, TRANSFER_TIME );
 
         if( mGatherTime >= TRANSFER_TIME )
         {
@@ -89,5 +93,6 @@ public class SplitHiveState : BasicState
 	
 	public override void Exit ()
 	{
+        (Entity as BeeKeeper).Progress.ShowConstant = false;
 	}
 }
