@@ -24,7 +24,6 @@ namespace UnityEngine
 		private static Dictionary<string, Type> sTypes = new Dictionary<string, Type>();
 		private static GameObject sMouseOver, sMouseDown;
 		private static HashSet<long> sContacts = new HashSet<long>();
-		private static Dictionary<Collider, long> sColliderIds = new Dictionary<Collider, long>();
 
 		private class InvokeEntry
 		{
@@ -69,7 +68,6 @@ namespace UnityEngine
 			sInvokes.Clear();
 			sCoroutines.Clear();
 			sContacts.Clear();
-			sColliderIds.Clear();
 			sPendingScene = null;
 			sPendingOperation = null;
 			sMouseOver = sMouseDown = null;

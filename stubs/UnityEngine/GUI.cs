@@ -36,7 +36,6 @@ namespace UnityEngine
 	public class GUIContent
 	{
 		public GUIContent() { text = string.Empty; tooltip = string.Empty; }
-		public GUIContent(string text) : this() { this.text = text; }
 
 		public string text { get; set; }
 		public Texture image { get; set; }

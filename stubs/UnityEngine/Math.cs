@@ -233,7 +233,6 @@ namespace UnityEngine
 		public static int Abs(int value) { return Math.Abs(value); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static float Clamp01(float f) { return f < 0 ? 0 : (f > 1 ? 1 : f); }
 	}
 
 	[Serializable]
@@ -260,9 +259,6 @@ namespace UnityEngine
 			x = left; y = top; this.width = width; this.height = height;
 		}
 
-		public float xMax { get { return x + width; } }
-		public float yMax { get { return y + height; } }
-
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
@@ -277,7 +273,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return mCenter; } }
 		public Vector3 size { get { return mExtents * 2; } }
-		public Vector3 extents { get { return mExtents; } }
 		public Vector3 min { get { return mCenter - mExtents; } }
 		public Vector3 max { get { return mCenter + mExtents; } }
 

@@ -497,14 +497,6 @@ namespace UnityEngine
 			set { mLocalRotation = Normalized(mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -513,8 +505,6 @@ namespace UnityEngine
 			Vector3 s = lossyScale;
 			return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
 		}
-
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 
@@ -526,8 +516,6 @@ namespace UnityEngine
 				rotation = Quaternion.LookRotation(dir);
 			}
 		}
-
-		public void Translate(Vector3 translation) { position = position + translation; }
 
 		public Transform FindChild(string name)
 		{
@@ -552,13 +540,9 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform Find(string name) { return FindChild(name); }
-
 		public Transform GetChild(int index) { return LiveChildren()[index]; }
 
 		public int GetChildCount() { return LiveChildren().Count; }
-
-		public int childCount { get { return GetChildCount(); } }
 
 		private List<Transform> LiveChildren()
 		{

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float fixedDeltaTime { get; set; }
-		public static int frameCount { get; private set; }
 
 		public static float timeScale
 		{
@@ -24,7 +23,6 @@ namespace UnityEngine
 
 		internal static void Advance(float real)
 		{
-			frameCount++;
 			realtimeSinceStartup += real;
 			deltaTime = real * sTimeScale;
 			time += deltaTime;
@@ -35,7 +33,6 @@ namespace UnityEngine
 			sTimeScale = 1;
 			deltaTime = time = realtimeSinceStartup = 0;
 			fixedDeltaTime = 0.02f;
-			frameCount = 0;
 		}
 	}
 
@@ -125,8 +122,6 @@ namespace UnityEngine
 				return path;
 			}
 		}
-
-		public static string loadedLevelName { get { return Engine.SceneName; } }
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name, null); }
 
