@@ -891,7 +891,7 @@ class InGame : MonoBehaviour
                         } 
 
                         chance = UnityEngine.Random.value;
-                        Flower flower1 = CreateFlower(new FlowerSaveData(), (FlowerType)1, (i < 2 || chance >= 0.50f) ? (FlowerState)1 : (FlowerState)0);
+                        Flower flower1 = CreateFlower(new FlowerSaveData(), (FlowerType)3, (i < 2 || chance >= 0.50f) ? (FlowerState)1 : (FlowerState)0);
                         flower1.SetPositionAndNode(node1);                        
                         flower1.Nector = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
                         flower1.Pollen = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount

@@ -340,6 +340,14 @@ namespace BeeGame.Tests
 				Assert.Equal(600, InGameOf().mSeasonTime);
 				Assert.InRange(World.GetInstance().GetFlowers().Count - flowers, 5, 9);
 				Assert.InRange(CountTagged("EvilHive"), 1, 2);
+
+				// a random fall adds 2-4 tupelos
+				EndSeason(game);
+				Continue(game, "Summer");
+				int tupelos = World.GetInstance().GetFlowers().FindAll(f => f.Type == FlowerType.TUPELO).Count;
+				EndSeason(game);
+				Continue(game, "Fall");
+				Assert.InRange(World.GetInstance().GetFlowers().FindAll(f => f.Type == FlowerType.TUPELO).Count - tupelos, 2, 4);
 			}
 		}
 
