@@ -209,6 +209,10 @@ namespace BeeGame.Tests
 				Assert.True(WaitFor(game, 60, () => guard.SaveData.mStateMachine.CurrentState is BeeAttack));
 				WildAnimal possum = WithTag<WildAnimal>("WildAnimal");
 				Assert.True(WaitFor(game, 30, () => possum.Health < 40));
+				// back home, it goes for the next animal too
+				Assert.True(WaitFor(game, 120, () => guard.SaveData.mStateMachine.CurrentState is BeeIdleAtHiveState));
+				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(1, "2");
+				Assert.True(WaitFor(game, 60, () => guard.SaveData.mStateMachine.CurrentState is BeeAttack));
 			}
 		}
 

@@ -103,6 +103,7 @@ class BeeHiveGuardsGlobalState : BasicGlobalState
                 {
                     if (target is Hive)
                     {
+                        mTargets.RemoveAt(0);
                         currentState = new BeeIdleAtHiveState();
                         Entity.SetCurrentState(currentState);
                     }
