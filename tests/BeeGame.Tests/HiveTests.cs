@@ -343,12 +343,18 @@ namespace BeeGame.Tests
 			using (Game game = Game.FreePlay())
 			{
 				Hive hive = Game.PlayerHive();
+				game.Click("object Hive ");
+				game.Click("widget BeeButton2 ");
+				game.Click("widget CreateWorkerButton");
+				game.Run("wait 15.5");
+				Assert.Equal(2, hive.GetNumWorkerBees());
 				hive.Water = 0;
 				hive.CalculateSwarmChance();
 				hive.TryToSwarm();
 				game.Run("wait 3");
 				Assert.Contains("object AlertSwarmInProgress ", game.Screen());
 				Bee bee = hive.GetWorkerBees()[0];
+				Assert.True(bee.IsSwarming);
 				// a swarming bee stops now and then: click it then
 				Vector3 last = Vector3.zero;
 				for (int i = 0; i < 40 && bee.Position != last; i++)
@@ -360,16 +366,17 @@ namespace BeeGame.Tests
 				hive.Water = 100;
 				hive.CalculateSwarmChance();
 				game.Click("widget GameSpeedVeryFast");
-				game.Run("wait 10");
-				Assert.False(bee.IsSwarming);
+				game.Run("wait 12");
 				Assert.Equal(1, hive.GetNumWorkerBees());
-
+				Assert.False(hive.GetWorkerBees()[0].IsSwarming);
+				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED));
+				// the dead bee left the hive's count once, so the next swarm sends the bee that stayed
+				Assert.Equal(hive.GetAllBees(false).Count, hive.TotalNumBees);
 				hive.Water = 0;
 				hive.CalculateSwarmChance();
 				hive.TryToSwarm();
-				game.Run("wait 12");
-				Assert.Equal(0, hive.GetNumWorkerBees());
-				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED));
+				game.Run("wait 1");
+				Assert.True(hive.GetWorkerBees()[0].IsSwarming);
 			}
 		}
 

@@ -1464,8 +1464,7 @@ public class Hive : MapEntity
 
 	public void RemoveWorkerBee(Bee bee)
 	{
-		UpdateTotalNumBees(-1);
-		mHiveData.mBees.Remove(bee);
+		if (mHiveData.mBees.Remove(bee)) { UpdateTotalNumBees(-1); }
 	}
 	#endregion
 
@@ -1539,8 +1538,7 @@ public class Hive : MapEntity
 
 	public void RemoveGuardBee(Bee bee)
 	{
-		UpdateTotalNumBees(-1);
-		mHiveData.mBees.Remove(bee);
+		if (mHiveData.mBees.Remove(bee)) { UpdateTotalNumBees(-1); }
 	}
 	#endregion
 
