@@ -1260,9 +1260,10 @@ class InGame : MonoBehaviour
 
                     for (int i = 0; i < 6; i++)
                     {
-                        if (node.GetFriend((GridFriendDir)i).Type > worstNodeType)
+                        GridNodeType friendType = (node.GetFriend((GridFriendDir)i) == null) ? GridNodeType.BLOCKED : node.GetFriend((GridFriendDir)i).Type;
+                        if (friendType > worstNodeType)
                         {
-                            worstNodeType = node.GetFriend((GridFriendDir)i).Type;
+                            worstNodeType = friendType;
                         }
                     }
 

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -127,7 +129,14 @@ namespace BeeGame.Tests
 			{
 				int hives = World.GetInstance().GetNumHives();
 				Vector2 at = FreeGround();
-				Buy(game, HIVE, at);
+				// left on the Buy button's point, over the ground's rim, the ghost throws nothing
+				TextWriter stderr = Console.Error;
+				StringWriter errors = new StringWriter();
+				Console.SetError(errors);
+				Buy(game, HIVE, new Vector2(581, 639));
+				Console.SetError(stderr);
+				Assert.DoesNotContain("[exception]", errors.ToString());
+				game.Run("move " + at.x + " " + at.y + "\nwait 0.6");
 				Assert.True(ShownAt(game, "object Hive Hive", at));
 
 				game.Run("click " + at.x + " " + at.y + "\nframes 1");
