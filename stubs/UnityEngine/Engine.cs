@@ -368,7 +368,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
-			sInvokes.RemoveAll(delegate(InvokeEntry e) { return e.mTarget == target && (method == null || e.mMethod == method); });
+			sInvokes.RemoveAll(delegate(InvokeEntry e) { return e.mTarget == target && e.mMethod == method; });
 		}
 
 		private static void RunInvokes()
@@ -594,7 +594,7 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					if (!engineType && !engineLevel && !f.IsPublic && f.GetCustomAttributes(typeof(SerializeField), true).Length == 0)
+					if (!engineType && !engineLevel && !f.IsPublic)
 					{
 						continue;
 					}
@@ -644,9 +644,6 @@ namespace UnityEngine
 			return value;
 		}
 	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	public class AsyncOperation
 	{

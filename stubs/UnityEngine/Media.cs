@@ -131,8 +131,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name) { return mPlaying == name; }
-
 		public IEnumerator GetEnumerator() { return mStates.GetEnumerator(); }
 	}
 
@@ -200,16 +198,8 @@ namespace UnityEngine
 
 	public class GUITexture : Behaviour
 	{
-		private Color mColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-
 		public Texture texture { get; set; }
 		public Rect pixelInset { get; set; }
-
-		public Color color
-		{
-			get { return mColor; }
-			set { mColor = value; }
-		}
 
 		// bottom-left origin: the position as a viewport point, plus the pixel inset
 		public Rect GetScreenRect()

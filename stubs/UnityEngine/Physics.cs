@@ -75,7 +75,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		private Vector3 mSize = Vector3.one;
 		public Vector3 size
 		{
@@ -83,25 +82,24 @@ namespace UnityEngine
 			set { mSize = value; }
 		}
 
-		internal override Bounds LocalBounds() { return new Bounds(center, size); }
+		internal override Bounds LocalBounds() { return new Bounds(Vector3.zero, size); }
 	}
 
 	public class SphereCollider : Collider
 	{
 		private float mRadius = 0.5f;
 
-		public Vector3 center { get; set; }
 		public float radius
 		{
 			get { return mRadius; }
 			set { mRadius = value; }
 		}
 
-		internal override Bounds LocalBounds() { return new Bounds(center, Vector3.one * (2 * mRadius)); }
+		internal override Bounds LocalBounds() { return new Bounds(Vector3.zero, Vector3.one * (2 * mRadius)); }
 
 		internal override bool LocalHit(Vector3 o, Vector3 d, out float t)
 		{
-			Vector3 m = o - center;
+			Vector3 m = o;
 			float a = Vector3.Dot(d, d), b = Vector3.Dot(m, d), c = Vector3.Dot(m, m) - mRadius * mRadius;
 			t = 0;
 			float disc = b * b - a * c;
@@ -119,7 +117,7 @@ namespace UnityEngine
 		}
 
 		// world centre and radius, for contacts between spheres
-		internal Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
+		internal Vector3 WorldCenter { get { return transform.position; } }
 		internal float WorldRadius
 		{
 			get
@@ -174,11 +172,6 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
 		{
 			return RaycastAll(ray, out hitInfo, float.PositiveInfinity);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return RaycastAll(ray, out hitInfo, distance);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
@@ -255,12 +248,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		private float mFieldOfView = 60;
-
-		public float fieldOfView
-		{
-			get { return mFieldOfView; }
-			set { mFieldOfView = value; }
-		}
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 

@@ -58,7 +58,6 @@ namespace UnityEngine
 		private static bool[] sButtons = new bool[3];
 		private static bool[] sLastButtons = new bool[3];
 		private static HashSet<KeyCode> sKeys = new HashSet<KeyCode>();
-		private static HashSet<KeyCode> sLastKeys = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get; set; }
 		public static int touchCount { get { return 0; } }
@@ -81,12 +80,10 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return sButtons[button] && !sLastButtons[button]; }
 		public static bool GetMouseButtonUp(int button) { return !sButtons[button] && sLastButtons[button]; }
 		public static bool GetKey(KeyCode key) { return sKeys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return sKeys.Contains(key) && !sLastKeys.Contains(key); }
 
 		internal static void EndFrame()
 		{
 			Array.Copy(sButtons, sLastButtons, sButtons.Length);
-			sLastKeys = new HashSet<KeyCode>(sKeys);
 		}
 
 		internal static void Reset()
@@ -94,7 +91,6 @@ namespace UnityEngine
 			sButtons = new bool[3];
 			sLastButtons = new bool[3];
 			sKeys.Clear();
-			sLastKeys.Clear();
 			mousePosition = Vector3.zero;
 		}
 	}
@@ -147,7 +143,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		// the Resources folder beside the program
-		public static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		private static string Folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 

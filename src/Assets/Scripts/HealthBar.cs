@@ -10,8 +10,6 @@ public class HealthBar : MonoBehaviour
 	public const string FILL_NAME = "Fill";
 
 	private bool mShowConstant;
-	private float mCurrent;
-	private float mMaximum;
 	private Transform mFill;
 	private float mFillWidth;
 
@@ -34,30 +32,9 @@ public class HealthBar : MonoBehaviour
 		}
 	}
 
-	// the amount shown by the last UpdateTexture
-	public float Current
-	{
-		get
-		{
-			return mCurrent;
-		}
-	}
-
-	// the maximum given by the last UpdateTexture
-	public float Maximum
-	{
-		get
-		{
-			return mMaximum;
-		}
-	}
-
 	// fills the bar to current out of max
 	public void UpdateTexture(float current, float max)
 	{
-		mCurrent = current;
-		mMaximum = max;
-
 		float ratio = 0.0f;
 		if (max > 0.0f)
 		{

@@ -23,10 +23,6 @@ public class MHButton : MHGuiElement
 	
 	public float Width
 	{
-		get
-		{
-			return mRect.width;
-		}
 		set
 		{
 			mRect.width = value;
@@ -36,10 +32,6 @@ public class MHButton : MHGuiElement
 	
 	public float Height
 	{
-		get
-		{
-			return mRect.height;
-		}
 		set
 		{
 			mRect.height = value;
