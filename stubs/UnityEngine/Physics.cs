@@ -99,8 +99,7 @@ namespace UnityEngine
 
 		internal override bool LocalHit(Vector3 o, Vector3 d, out float t)
 		{
-			Vector3 m = o;
-			float a = Vector3.Dot(d, d), b = Vector3.Dot(m, d), c = Vector3.Dot(m, m) - mRadius * mRadius;
+			float a = Vector3.Dot(d, d), b = Vector3.Dot(o, d), c = Vector3.Dot(o, o) - mRadius * mRadius;
 			t = 0;
 			float disc = b * b - a * c;
 			if (a < 1e-12f || disc < 0)
@@ -247,7 +246,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		private float mFieldOfView = 60;
+		private const float FieldOfView = 60;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -277,14 +276,14 @@ namespace UnityEngine
 
 		public Ray ViewportPointToRay(Vector3 position)
 		{
-			float tan = (float)Math.Tan(mFieldOfView * 0.5f * Mathf.Deg2Rad);
+			float tan = (float)Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
 			Vector3 local = new Vector3((position.x * 2 - 1) * tan * aspect, (position.y * 2 - 1) * tan, 1);
 			return new Ray(transform.position, transform.rotation * local);
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			float tan = (float)Math.Tan(mFieldOfView * 0.5f * Mathf.Deg2Rad);
+			float tan = (float)Math.Tan(FieldOfView * 0.5f * Mathf.Deg2Rad);
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			if (Math.Abs(local.z) < 1e-6f)
 			{
