@@ -4,6 +4,7 @@ using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
 
+[System.Serializable]
 public class SpawnerSaveData : MapEntitySaveData
 {
 	public SpawnerSaveData()
@@ -13,17 +14,16 @@ public class SpawnerSaveData : MapEntitySaveData
 	
 	public SpawnerSaveData(SerializationInfo info, StreamingContext ctxt) : base(info,ctxt)
 	{
-		mSpawnPosition = (Vector3)info.GetValue("SpawnPosition", typeof(Vector3));
-		mSpawnObject = (GameObject)info.GetValue("SpawnObject", typeof(GameObject));
+		mSpawnPosition = (Vector3)(MyVector)info.GetValue("SpawnPosition", typeof(MyVector));
+		mSpawnObject = null;
 	}
 
 	public override void GetObjectData(SerializationInfo info, StreamingContext ctxt)
 	{
 		base.GetObjectData(info,ctxt);
-		info.AddValue("SpawnPosition", mSpawnPosition);
-		info.AddValue("SpawnObject", mSpawnObject);
+		info.AddValue("SpawnPosition", (MyVector)mSpawnPosition);
 	}
 
 	public Vector3 mSpawnPosition;
-	public GameObject mSpawnObject;
+	public GameObject mSpawnObject; // not saved: a game object cannot be serialized
 }

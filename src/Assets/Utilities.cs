@@ -111,12 +111,14 @@ public sealed class Utilities
 		fp.AddPathList(FileIOPermissionAccess.Write, Application.persistentDataPath);
 		string path = Users.GetInstance().GetSaveLocation(filename);
 		Debug.Log("Attempting to save " + filename + " to " + path);
-		Stream saveFile = File.Open(path, FileMode.Create);
+		// the file is written only once the whole save is serialized, so a failed save keeps the previous one
+		MemoryStream saveFile = new MemoryStream();
 		BinaryFormatter binDat = new BinaryFormatter();
 		try
 		{
 			binDat.Binder = new VersionDeserializationBinder();
 			binDat.Serialize(saveFile, (System.Object)data);
+			File.WriteAllBytes(path, saveFile.ToArray());
 			t = true;
 		}
 		catch (Exception e)

@@ -155,6 +155,10 @@ namespace BeeGame.Tests
 			{
 				state.Add("water " + water.Data.mGridNodeIndex + " " + water.WaterAmount);
 			}
+			foreach (FogOfWar fog in World.GetInstance().GetFog())
+			{
+				state.Add("fog " + fog.Data.mGridNodeIndex);
+			}
 			return state;
 		}
 
@@ -168,6 +172,9 @@ namespace BeeGame.Tests
 				Users.GetInstance().Save();
 				World.GetInstance().GetWater()[0].WaterAmount = 321;
 				World.GetInstance().GetFlowers()[0].Nector = 111;
+				FogOfWar fog = InGameOf().CreateFogOfWar(new FogOfWarSaveData());
+				fog.SetPositionAndNode(InGameOf().CurrentGrid.GetNode(700));
+				World.GetInstance().AddFogOfWar(fog);
 				Metrics.GetInstance().SetMetricCount(GameStats.GS_NUM_HIVES_BUILT, 3);
 				EndSeason(game);
 				Player.GetInstance().Money = 1234;
@@ -188,6 +195,7 @@ namespace BeeGame.Tests
 					Assert.Contains(thing, loaded);
 				}
 				Assert.Contains("hive 395 workers 1 guards 0 queens 1", saved);
+				Assert.Contains("fog 700", saved);
 			}
 		}
 

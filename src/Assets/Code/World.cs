@@ -91,7 +91,7 @@ public class World : MonoBehaviour {
 			if ( game == null )
 			{
 				Debug.LogError( "Game is null, cannot load data!!", game );
-				return true;
+				return false;
 			}
 			
 			mData.FillSaveData();
@@ -128,6 +128,7 @@ public class World : MonoBehaviour {
 		
 		CreateFlowers();
 		CreateWaterSources();
+		CreateFogOfWar();
 		CreateHives();
 		
 		return true;
@@ -635,8 +636,8 @@ public class World : MonoBehaviour {
 			}
 			else
 			{
-				tempTrend = (WeatherTempTrend)UnityEngine.Random.Range( 0, 4 );
-				waterTrend = (WeatherWaterTrend)UnityEngine.Random.Range( 0, 4 );
+				tempTrend = (WeatherTempTrend)UnityEngine.Random.Range( 0, (int)WeatherTempTrend.COUNT );
+				waterTrend = (WeatherWaterTrend)UnityEngine.Random.Range( 0, (int)WeatherWaterTrend.COUNT );
 			}
 			
 			mData.mWeather.TempTrend = tempTrend;

@@ -43,6 +43,15 @@ public class WorldSaveData : ISerializable{
 		mFlowerData = Utilities.ArrayToList< FlowerSaveData >( (FlowerSaveData[])info.GetValue ("FlowerData", typeof(FlowerSaveData[])) );
 		mHiveData = Utilities.ArrayToList< HiveSaveData >( (HiveSaveData[])info.GetValue ("HiveData", typeof(HiveSaveData[])) );
 		mWaterData = Utilities.ArrayToList< WaterSaveData >( (WaterSaveData[])info.GetValue ("WaterData", typeof(WaterSaveData[])) );
+		// a save from before the fog was saved has no fog data
+		mFogData = new List< FogOfWarSaveData >();
+		foreach ( SerializationEntry entry in info )
+		{
+			if ( entry.Name == "FogData" )
+			{
+				mFogData = Utilities.ArrayToList< FogOfWarSaveData >( (FogOfWarSaveData[])entry.Value );
+			}
+		}
 		mCurrentSeason = (Season)((int)info.GetValue ("CurrentSeason", typeof(int)) );
 		mYear = (int)info.GetValue ("Year", typeof(int)) ;
 		mWeather = (Weather)info.GetValue( "Weather", typeof( Weather ) );
@@ -66,6 +75,7 @@ public class WorldSaveData : ISerializable{
 		info.AddValue( "FlowerData", Utilities.ListToArray( mFlowerData ));
 		info.AddValue( "HiveData", Utilities.ListToArray( mHiveData ));
 		info.AddValue( "WaterData", Utilities.ListToArray( mWaterData ));
+		info.AddValue( "FogData", Utilities.ListToArray( mFogData ));
 		info.AddValue( "CurrentSeason", (int)mCurrentSeason );
 		info.AddValue( "Year", mYear );
 		info.AddValue( "Weather", mWeather );

@@ -358,7 +358,7 @@ public class MapEntityPathInfo : ISerializable
 
     public void GetObjectData(SerializationInfo info, StreamingContext ctxt)
     {
-        info.AddValue("Entity", mEntity != false);
+        info.AddValue("Entity", mEntity, typeof(MapEntity));
         info.AddValue("Path", mPath);
         info.AddValue("EndNode", mEndNode);
         info.AddValue("TargetNode", mTargetNode);

@@ -128,6 +128,10 @@ public class HiveSaveData : MapEntitySaveData
         {
             info.AddValue("EntranceNode", mHiveEntranceNode.GridPosition);
         }
+        else
+        {
+            info.AddValue("EntranceNode", -1);
+        }
 
         mBeeData = new List<BeeSaveData>();
 
