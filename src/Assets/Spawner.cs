@@ -29,6 +29,7 @@ public abstract class Spawner : MapEntity
 		SpawnPositon = gameObject.transform.position;
 		
 		mSpawnData = new List<string>();
+		mSpawnTimes = new List<float>();
 	}
 	
 	protected virtual void Start () 
@@ -48,6 +49,7 @@ public abstract class Spawner : MapEntity
 		{
 			msg = mSpawnData[0];
 			mSpawnData.RemoveAt(0);
+			mSpawnTimes.RemoveAt(0);
 		}
 		
 		gameObject.SendMessage("Spawn", msg, SendMessageOptions.RequireReceiver);
@@ -55,7 +57,10 @@ public abstract class Spawner : MapEntity
 	
 	public void ScheduledSpawn(float time, string data)
 	{
-		mSpawnData.Add(data);
+		// the data is kept in the order the spawns are due, so the first invoke takes the first spawn's data
+		int index = mSpawnTimes.FindLastIndex(t => t <= Time.time + time) + 1;
+		mSpawnTimes.Insert(index, Time.time + time);
+		mSpawnData.Insert(index, data);
 		Invoke("SendSpawnMessage", time);
 	}
 	
@@ -68,4 +73,5 @@ public abstract class Spawner : MapEntity
 	/* Private Member Variables */
 	private SpawnerSaveData mSpawnerData;
 	private List<string> mSpawnData;
+	private List<float> mSpawnTimes;
 }

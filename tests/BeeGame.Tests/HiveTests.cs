@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -215,6 +216,31 @@ namespace BeeGame.Tests
 				Assert.True(hive.Water > hiveWater);
 				Assert.True(water.WaterAmount < water.StartWaterAmount);
 				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_WATER_COLLECTED) > 0);
+			}
+		}
+
+		[Fact]
+		public void AFlowerWithoutNectarGrowsOldWhenAWorkerTakesItsLastPollen()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				List<Flower> flowers = World.GetInstance().GetFlowers().FindAll(delegate(Flower f) { return f.State == FlowerState.NORMAL; });
+				foreach (Flower flower in flowers)
+				{
+					flower.Nector = 0;
+					flower.Pollen = 20;
+				}
+				game.Click("widget GameSpeedVeryFast");
+				game.Click("object Hive ");
+				game.Click("widget BeeButton1 ");
+				Dance(game, 5, 7, 8, 13, 18);
+				game.Run("wait 1");
+				Dance(game, 5, 7, 8, 13, 15);
+				for (int i = 0; i < 400 && flowers.TrueForAll(delegate(Flower f) { return f.Pollen > 0; }); i++)
+				{
+					game.Run("frames 1");
+				}
+				Assert.Equal(FlowerState.OLD, flowers.Find(delegate(Flower f) { return f.Pollen == 0; }).State);
 			}
 		}
 

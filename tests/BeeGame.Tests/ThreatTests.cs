@@ -77,6 +77,8 @@ namespace BeeGame.Tests
 				Hive hive = Game.PlayerHive();
 				hive.AddHoneyDrops(FlowerType.CLOVER, 3 * Hive.HONEY_DROPS_PER_JAR);
 				game.Click("widget GameSpeedVeryFast");
+				// a bear queued earlier for a later time does not take the possum's place
+				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(1000, "0");
 				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(4, "2");
 				game.Run("wait 0.5");
 				Assert.Null(WithTag<WildAnimal>("WildAnimal"));

@@ -67,7 +67,7 @@ public class Flower : MapEntity {
 
 	public float Pollen {
 		get { return (mData as FlowerSaveData).mPollen; }
-		set { (mData as FlowerSaveData).mPollen = value; UpdateAlertStatus();}
+		set { (mData as FlowerSaveData).mPollen = value; UpdateAlertStatus(); UpdateFlowerStateToOld();}
 	}
 
 	public float PollenReceived {
