@@ -225,7 +225,7 @@ internal class PathFinding
 		mSource = entityNode;
 		mTarget = targetEntityNode;
 		
-		mPathList = new List<GridNode>();
+		mPathList = new PathFinding(GameObject.Find("Ground").GetComponent<Grid>(), mSource, mTarget).Path;
 	}
 	
 	public List<GridNode> Path{get{return mPathList;}}

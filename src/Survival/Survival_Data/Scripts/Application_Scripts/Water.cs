@@ -63,7 +63,7 @@ public class Water : MapEntity
             Grid grid = GameObject.Find("Ground").GetComponent<Grid>();
             int x = mWaterData.mCurNode.GridPosition % grid.Depth - 1;
             int y = mWaterData.mCurNode.GridPosition / grid.Depth;
-            mWaterData.mEntranceNode = grid.GetNode(y * grid.Depth + x);
+            mWaterData.mEntranceNode = (x < 0) ? null : grid.GetNode(y * grid.Depth + x);
         }
     }
 

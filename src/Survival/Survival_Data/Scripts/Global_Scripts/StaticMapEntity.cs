@@ -49,9 +49,9 @@ public class StaticMapEntity : MapEntity
                         pos = min + directionIncZ * j;
                         for (int i = 0; i < xNum; i++)
                         {
-                            pos += directionIncX;
                             GridNode node = grid.GetClosestNode(pos);
                             node.Occupied(this);
+                            pos += directionIncX;
                         }
                     }
 
@@ -89,9 +89,9 @@ public class StaticMapEntity : MapEntity
                         pos = min + directionIncZ * j;
                         for (int i = 0; i < xNum; i++)
                         {
-                            pos += directionIncX;
                             GridNode node = grid.GetClosestNode(pos);
                             node.Occupied(this);
+                            pos += directionIncX;
                         }
                     }
 
