@@ -707,8 +707,8 @@ class InGame : MonoBehaviour
                             x = UnityEngine.Random.Range(20, 72);
                             z = UnityEngine.Random.Range(15, 53);
                             node1 = mGrid.GetNode((x * mGrid.Depth) + z);
-                            closestHive = World.GetInstance().GetClosestGoodHive(node1.WorldPosition);
-                            tempDist = Vector3.Distance(closestHive.Position, node1.WorldPosition);
+                            closestHive = (node1 != null) ? World.GetInstance().GetClosestGoodHive(node1.WorldPosition) : null;
+                            tempDist = (closestHive != null) ? Vector3.Distance(closestHive.Position, node1.WorldPosition) : float.MaxValue;
                         } while (retry < 100 && (node1 == null || node1.Type != GridNodeType.NORMAL || tempDist < 128.0f));
                         
                         // we cannot find a spot for the hive

@@ -352,6 +352,22 @@ namespace BeeGame.Tests
 		}
 
 		[Fact]
+		public void ARandomSpringGetsItsWildHivesAlsoWhenThePlayerHasNoHive()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Game.PlayerHive().DestroyHive();
+				EndSeason(game);
+				World.GetInstance().ChangeSeason();
+				World.GetInstance().ChangeSeason();
+				World.GetInstance().ChangeSeason();
+				Continue(game, "Spring");
+				Assert.Equal(2, World.GetInstance().Year);
+				Assert.InRange(CountTagged("EvilHive"), 1, 2);
+			}
+		}
+
+		[Fact]
 		public void ClickingTheMinimapMovesTheCameraThere()
 		{
 			using (Game game = Game.FreePlay())
