@@ -194,7 +194,7 @@ public class Mission : Object
 			{
 			case RequirementsTypes.Metric:
 				{
-					int value = Metrics.GetInstance().GetMetricCount((SeasonalStats)req.mIntValue1);
+					int value = req.mGlobal ? Metrics.GetInstance().GetMetricCount((GameStats)req.mIntValue1) : Metrics.GetInstance().GetMetricCount((SeasonalStats)req.mIntValue1);
 					switch(req.mStringValue1)
 					{
 					case ">":

@@ -284,6 +284,11 @@ namespace BeeGame.Tests
 				metrics.SetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_MADE, 2);
 				metrics.SetMetricCount(SeasonalStats.SS_HONEY_COLLECTED, 1);
 				Assert.False(mission.IsAbleToShow());
+
+				// a game metric is read as such, not as the season's of the same number
+				Mission built = MakeMission("<Tutorial Name='B'><Requirements><Metric_Global Type='4' Value='1' Comparison='&gt;='/></Requirements></Tutorial>");
+				metrics.SetMetricCount(GameStats.GS_NUM_HIVES_BUILT, 1);
+				Assert.True(built.IsAbleToShow());
 			}
 		}
 
