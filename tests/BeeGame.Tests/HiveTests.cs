@@ -338,6 +338,21 @@ namespace BeeGame.Tests
 		}
 
 		[Fact]
+		public void ASuperForAHiveThatIsGoneLeavesTheBeekeeperFreeToWalk()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				TheBeeKeeper().OnHandleItem(ProductManager.Instance.GetUpgradeProduct(7), Game.PlayerHive());
+				Game.PlayerHive().DestroyHive();
+				game.Run("wait 8");
+				Vector3 keeper = TheBeeKeeper().Position;
+				game.Click("object bee_keeper ");
+				game.Run("click 700 500\nwait 2");
+				Assert.NotEqual(keeper, TheBeeKeeper().Position);
+			}
+		}
+
+		[Fact]
 		public void ASwarmingBeeTheBeekeeperCollectsStaysWithTheHiveAndOneLeftAloneDies()
 		{
 			using (Game game = Game.FreePlay())

@@ -43,6 +43,7 @@ public class BeeKeeperCleanHiveState : BasicState
         if (mTarget.IsUnderAttack)
         {
             mIsDone = true;
+            return;
         }
 
         mCleanRate += elapsed;

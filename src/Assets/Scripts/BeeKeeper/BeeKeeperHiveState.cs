@@ -84,6 +84,7 @@ public class BeeKeeperHiveState : BasicState
         if( mTarget.IsUnderAttack || mTarget.HiveInvaded )
         {
             mIsDone = true;
+            return;
         }
 
         BeeKeeper bk = Entity as BeeKeeper;
@@ -140,6 +141,12 @@ public class BeeKeeperHiveState : BasicState
                     case BeeKeeperCommandType.bkc_Reinforce_Hive:
                        Player.GetInstance().Propolis = Player.GetInstance().Propolis -  1000;
                         mTarget.Reinforce();
+                        mIsDone = true;
+                        break;
+
+                    case BeeKeeperCommandType.bkc_Hive_Upgrade:
+                        mTarget.UpgradeHive();
+                        mTarget.SetHiveGraphic();
                         mIsDone = true;
                         break;
 

@@ -91,7 +91,7 @@ public class BeeKeeperUpgradeHiveState : BasicState
         if( camera )
         {
             InGame ig = camera.GetComponent<InGame>();
-            if( ig && mProduct != null )
+            if( ig && mProduct != null && mTarget != null && mCurrentProgress >= mProduct.SetupTime )
             {
                 Vector3 pos = mTarget.Position;
                 pos.y = mTarget.collider.bounds.max.y;

@@ -81,6 +81,7 @@ public class BeeKeeper : MapEntity
 
     void OnHiveClick()
     {
+        mWaitingForHive = true;
     }
 
     void OnCleanHive()
@@ -181,14 +182,20 @@ public class BeeKeeper : MapEntity
     {
         CurrentGrid = Camera.main.GetComponent<InGame>().CurrentGrid;
         CurrentNode = CurrentGrid.GetClosestNode(Position);
-        AddCommand(BeeKeeperCommandType.bkc_Remove_Mite_Strip, mHiveClicked, mHiveClicked.CurrentNode.GetFriend(GridFriendDir.SOUTH));
+        if (mHiveClicked != null)
+        {
+            AddCommand(BeeKeeperCommandType.bkc_Remove_Mite_Strip, mHiveClicked, mHiveClicked.CurrentNode.GetFriend(GridFriendDir.SOUTH));
+        }
     }
 
     void OnReinforce()
     {
         CurrentGrid = Camera.main.GetComponent<InGame>().CurrentGrid;
         CurrentNode = CurrentGrid.GetClosestNode(Position);
-        AddCommand(BeeKeeperCommandType.bkc_Reinforce_Hive, mHiveClicked, mHiveClicked.CurrentNode.GetFriend(GridFriendDir.SOUTH));
+        if (mHiveClicked != null)
+        {
+            AddCommand(BeeKeeperCommandType.bkc_Reinforce_Hive, mHiveClicked, mHiveClicked.CurrentNode.GetFriend(GridFriendDir.SOUTH));
+        }
     }
 
     void Move()
