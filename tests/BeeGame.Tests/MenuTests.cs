@@ -115,6 +115,20 @@ namespace BeeGame.Tests
 		}
 
 		[Fact]
+		public void AnotherScenesAudioManagerLeavesThePlayingMusicToTheKeptOne()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				AudioManager audio = AudioManager.GetInstance();
+				AudioManager copy = new GameObject("AudioManager").AddComponent<AudioManager>();
+				game.Run("frames 1");
+				Assert.Same(audio, AudioManager.GetInstance());
+				Assert.False(audio.IsMusicPaused);
+				Assert.True(copy == null);
+			}
+		}
+
+		[Fact]
 		public void ContinueShowsOnlyWhenTheMatchingSavesExist()
 		{
 			using (Game game = new Game())

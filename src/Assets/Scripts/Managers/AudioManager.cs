@@ -48,6 +48,13 @@ public class AudioManager : MonoBehaviour
 	/// </summary>
 	public void Awake()
 	{
+		// a later scene's copy: the kept manager goes on playing
+		if (mInstance != null && mInstance != this)
+		{
+			Destroy(this);
+			return;
+		}
+		
 		if (mInstance == null) 
 		{
 			// Find if an instance is already created.
