@@ -1575,7 +1575,10 @@ class InGame : MonoBehaviour
                     if (Physics.Raycast(ray, out hit) && hit.collider != null)
                     {
                         MapEntity go = hit.collider.gameObject.GetComponent<MapEntity>();
-                        go.OnMouseUpAsButton();
+                        if (go != null)
+                        {
+                            go.OnMouseUpAsButton();
+                        }
                     }
                 }
             }
@@ -1714,7 +1717,7 @@ class InGame : MonoBehaviour
 
         //set node
         mCurrentConstructionItem.objectRef.SetPositionAndNode(node);
-        mCurrentConstructionItem.objectRef.CurrentNode.Occupied(mPlaceObject);
+        mCurrentConstructionItem.objectRef.CurrentNode.Occupied(mCurrentConstructionItem.objectRef);
         mCurrentConstructionItem.objectRef.gameObject.active = false;
 
         //now apply transparency

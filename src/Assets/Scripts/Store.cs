@@ -103,10 +103,10 @@ public class Store : MonoBehaviour
                 
                 foreach (ShelfItems s in mShelfItems)
                 {
-                    if (((s.mDetails.ProductID == 1 ||
+                    if (s.mActive && (((s.mDetails.ProductID == 1 ||
                           s.mDetails.ProductID == 2) &&
                          World.GetInstance().GetNumGoodHives() >= 24) ||
-                        (s.mDetails.ProductID == 12 && World.GetInstance().GetNumWater() >= 24))
+                        (s.mDetails.ProductID == 12 && World.GetInstance().GetNumWater() >= 24)))
                     {
                         s.mContent.image = Resources.Load(s.mDetails.SmallImage, typeof(Texture)) as Texture;
                     }
@@ -143,7 +143,7 @@ public class Store : MonoBehaviour
             float tooltipX = Input.mousePosition.x * MHGUI.ScreenWidthRatioInverse + 20;
             float tooltipY = (Screen.height - Input.mousePosition.y) * MHGUI.ScreenHeightRatioInverse;
 
-            if (tooltipX > Screen.width * 0.5f)
+            if (tooltipX > 1280 * 0.5f)
             {
                 tooltipX -= 6 + GUI.tooltip.Length * 13f + 40;
             }
