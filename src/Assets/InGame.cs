@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /**
 * Game State Class
@@ -988,28 +989,28 @@ class InGame : MonoBehaviour
             }
             else
             {
-                mSeasonTime = float.Parse(seasonNode.Attributes["Time"].Value);
+                mSeasonTime = float.Parse(seasonNode.Attributes["Time"].Value, CultureInfo.InvariantCulture);
             }
         }
 
         // get the weather trends
         XmlNode weatherNode = node.SelectSingleNode("descendant::Trend");
-        World.GetInstance().WorldWeather.SetYearTrend(float.Parse(weatherNode.Attributes["Water"].Value), 
-                                                      float.Parse(weatherNode.Attributes["Wind"].Value), 
-                                                      float.Parse(weatherNode.Attributes["Temp"].Value));
+        World.GetInstance().WorldWeather.SetYearTrend(float.Parse(weatherNode.Attributes["Water"].Value, CultureInfo.InvariantCulture), 
+                                                      float.Parse(weatherNode.Attributes["Wind"].Value, CultureInfo.InvariantCulture), 
+                                                      float.Parse(weatherNode.Attributes["Temp"].Value, CultureInfo.InvariantCulture));
         weatherNode = node.SelectSingleNode("descendant::Enum");
         World.GetInstance().WorldWeather.WaterTrend = (WeatherWaterTrend)int.Parse(weatherNode.Attributes["Water"].Value);
         World.GetInstance().WorldWeather.TempTrend = (WeatherTempTrend)int.Parse(weatherNode.Attributes["Temp"].Value);
 
         // get the season min and max weather
         weatherNode = seasonNode.SelectSingleNode("descendant::Min");
-        World.GetInstance().WorldWeather.SetSeasonMin(float.Parse(weatherNode.Attributes["Water"].Value), 
-                                                      float.Parse(weatherNode.Attributes["Wind"].Value), 
-                                                      float.Parse(weatherNode.Attributes["Temp"].Value));
+        World.GetInstance().WorldWeather.SetSeasonMin(float.Parse(weatherNode.Attributes["Water"].Value, CultureInfo.InvariantCulture), 
+                                                      float.Parse(weatherNode.Attributes["Wind"].Value, CultureInfo.InvariantCulture), 
+                                                      float.Parse(weatherNode.Attributes["Temp"].Value, CultureInfo.InvariantCulture));
         weatherNode = seasonNode.SelectSingleNode("descendant::Max");
-        World.GetInstance().WorldWeather.SetSeasonMax(float.Parse(weatherNode.Attributes["Water"].Value), 
-                                                      float.Parse(weatherNode.Attributes["Wind"].Value), 
-                                                      float.Parse(weatherNode.Attributes["Temp"].Value));
+        World.GetInstance().WorldWeather.SetSeasonMax(float.Parse(weatherNode.Attributes["Water"].Value, CultureInfo.InvariantCulture), 
+                                                      float.Parse(weatherNode.Attributes["Wind"].Value, CultureInfo.InvariantCulture), 
+                                                      float.Parse(weatherNode.Attributes["Temp"].Value, CultureInfo.InvariantCulture));
 
         World.GetInstance().WorldWeather.InitWeather();
 
@@ -1054,21 +1055,21 @@ class InGame : MonoBehaviour
             case "Animal":
                 GameObject go = GameObject.Find("WildAnimalSpawner");
                 WildAnimalSpawner animalSpawner = go.GetComponent<WildAnimalSpawner>();
-                animalSpawner.ScheduledSpawn(float.Parse(node.Attributes["Time"].Value),
+                animalSpawner.ScheduledSpawn(float.Parse(node.Attributes["Time"].Value, CultureInfo.InvariantCulture),
                     node.Attributes["Type"].Value);
                 break;
 
             case "Wasp":
                 go = GameObject.Find("WaspSpawner");
                 WaspSpawner waspSpawnder = go.GetComponent<WaspSpawner>();
-                waspSpawnder.ScheduledSpawn(float.Parse(node.Attributes["Time"].Value),
+                waspSpawnder.ScheduledSpawn(float.Parse(node.Attributes["Time"].Value, CultureInfo.InvariantCulture),
                     string.Empty);
                 break;
 
             case "Critter":
                 go = GameObject.Find("MiteSpawner");
                 CritterSpawner mites = go.GetComponent<CritterSpawner>();
-                mites.ScheduledSpawn(float.Parse(node.Attributes["Time"].Value),
+                mites.ScheduledSpawn(float.Parse(node.Attributes["Time"].Value, CultureInfo.InvariantCulture),
                     node.Attributes["Type"].Value);
                 break;
         }
@@ -1182,8 +1183,8 @@ class InGame : MonoBehaviour
 
         flower.SetPositionAndNode(mGrid.GetNode(z + x));
         flower.Type = type;
-        flower.Nector = float.Parse(node.Attributes["Nectar"].Value);
-        flower.Pollen = float.Parse(node.Attributes["Pollen"].Value);
+        flower.Nector = float.Parse(node.Attributes["Nectar"].Value, CultureInfo.InvariantCulture);
+        flower.Pollen = float.Parse(node.Attributes["Pollen"].Value, CultureInfo.InvariantCulture);
         flower.CurrentNode.Occupied(flower);
         flower.State = state;
         World.GetInstance().AddFlower(flower);
@@ -1204,7 +1205,7 @@ class InGame : MonoBehaviour
         water = CreateWater(new WaterSaveData());
         water.SetPositionAndNode(mGrid.GetNode(z + x));
         water.CurrentNode.Occupied(water);
-        water.WaterAmount = float.Parse(node.Attributes["Amount"].Value);
+        water.WaterAmount = float.Parse(node.Attributes["Amount"].Value, CultureInfo.InvariantCulture);
         water.StartWaterAmount = water.WaterAmount;       
         World.GetInstance().AddWater(water);
         water.StartAnimateUp();

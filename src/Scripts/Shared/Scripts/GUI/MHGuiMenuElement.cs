@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 using System.Collections.Generic;
 
 public class MHGuiMenuElement : Object
@@ -93,7 +94,7 @@ public class MHGuiMenuElement : Object
 		
 		if(root.HasAttribute("Width"))
 		{
-			mWidth = float.Parse(root.GetAttribute("Width")) * MHGUI.ScreenWidthRatio;
+			mWidth = float.Parse(root.GetAttribute("Width"), CultureInfo.InvariantCulture) * MHGUI.ScreenWidthRatio;
 		}
 		else
 		{
@@ -101,7 +102,7 @@ public class MHGuiMenuElement : Object
 		}
 		if(root.HasAttribute("Height"))
 		{
-			mHeight = float.Parse(root.GetAttribute("Height")) * MHGUI.ScreenHeightRatio;
+			mHeight = float.Parse(root.GetAttribute("Height"), CultureInfo.InvariantCulture) * MHGUI.ScreenHeightRatio;
 		}
 		else
 		{
@@ -109,7 +110,7 @@ public class MHGuiMenuElement : Object
 		}
 		if(root.HasAttribute("AlphaThreshold"))	
 		{
-			mAlphaThreshold = float.Parse(root.GetAttribute("AlphaThreshold"));
+			mAlphaThreshold = float.Parse(root.GetAttribute("AlphaThreshold"), CultureInfo.InvariantCulture);
 		}
 		else
 		{
@@ -118,11 +119,11 @@ public class MHGuiMenuElement : Object
 		mLabelOffset = new Vector2(-10000,-10000);
 		if(root.HasAttribute("LabelX"))
 		{
-			mLabelOffset.x = float.Parse(root.GetAttribute("LabelX")) * MHGUI.ScreenWidthRatio;
+			mLabelOffset.x = float.Parse(root.GetAttribute("LabelX"), CultureInfo.InvariantCulture) * MHGUI.ScreenWidthRatio;
 		}
 		if(root.HasAttribute("LabelY"))
 		{
-			mLabelOffset.y = float.Parse(root.GetAttribute("LabelY")) * MHGUI.ScreenHeightRatio;
+			mLabelOffset.y = float.Parse(root.GetAttribute("LabelY"), CultureInfo.InvariantCulture) * MHGUI.ScreenHeightRatio;
 		}
 		if(root.HasAttribute("Depth"))
 		{
@@ -152,7 +153,7 @@ public class MHGuiMenuElement : Object
 		
 		if(root.HasAttribute("DisLabelX") && root.HasAttribute("DisLabelY"))
 		{
-			mDisabledLabelOffset = new Vector2(float.Parse(root.GetAttribute("DisLabelX")), float.Parse(root.GetAttribute("DisLabelY")));	
+			mDisabledLabelOffset = new Vector2(float.Parse(root.GetAttribute("DisLabelX"), CultureInfo.InvariantCulture) * MHGUI.ScreenWidthRatio, float.Parse(root.GetAttribute("DisLabelY"), CultureInfo.InvariantCulture) * MHGUI.ScreenHeightRatio);	
 		}
 		else
 		{
@@ -477,7 +478,7 @@ public class MHGuiMenuElement : Object
 		{
 			mGuiObject.Visible = visible;
 		}
-		if(!visible && mTooltip != string.Empty && mTooltip == MHGUI.CurrenToolTip)
+		if(!visible && ((mTooltip != string.Empty && mTooltip == MHGUI.CurrenToolTip) || (mDisTooltip != string.Empty && mDisTooltip == MHGUI.CurrenToolTip)))
         {
             MHGUI.CurrenToolTip = string.Empty;
         }
