@@ -65,5 +65,6 @@ public class BeeParticleSystem : MonoBehaviour
 	public void ForgetParticle( BeeParticle particle )
 	{
 		mParticles.Remove( particle );
+		Destroy( particle.renderer.sharedMaterial );
 	}
 }

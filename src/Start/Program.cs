@@ -47,6 +47,7 @@ namespace BeeGameStart
 			{
 				return true;
 			}
+			int frame = Engine.FrameCount;
 			try
 			{
 				switch (words[0])
@@ -79,7 +80,7 @@ namespace BeeGameStart
 			}
 			catch (Exception e)
 			{
-				if (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+				if ((e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) && Engine.FrameCount == frame)
 				{
 					output.WriteLine("bad command: " + line.Trim());
 				}
