@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -204,6 +205,9 @@ namespace BeeGame.Tests
 				Assert.True(hive.HiveTotalHoneyDrops() > 0);
 				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_POLLEN_COLLECTED) > 0);
 				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NECTOR_COLLECTED) > 0);
+				// the hive is clicked while its worker is away at a flower, not in front of it nor depositing
+				Bee worker = hive.GetWorkerBees()[0];
+				Assert.True(ThreatTests.WaitFor(game, 60, () => worker.SaveData.mStateMachine.CurrentState is BeeCollect));
 				game.Click("object Hive ");
 				Assert.Equal(hive.GetTotalPollenInt() + " oz.", game.Widget("PollenAmount"));
 				Assert.True(hive.GetTotalPollenInt() > 400 && hive.GetTotalNectarInt() > 400);
@@ -215,6 +219,59 @@ namespace BeeGame.Tests
 				Assert.True(hive.Water > hiveWater);
 				Assert.True(water.WaterAmount < water.StartWaterAmount);
 				Assert.True(Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_WATER_COLLECTED) > 0);
+			}
+		}
+
+		[Fact]
+		public void AWorkerAtAFlowerWithoutPollenTakesTheNectarTheFlowerLosesAndDepositsItInTheHive()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Hive hive = Game.PlayerHive();
+				Flower flower = World.GetInstance().GetClosestFlower(hive, FlowerType.COUNT, FlowerState.NORMAL);
+				flower.Pollen = 0;
+				float nectar = flower.Nector;
+				Bee worker = hive.GetWorkerBees()[0];
+				List<BeeCommand> commands = new List<BeeCommand>();
+				commands.Add(new BeeCommand(flower, BeeCommandTypes.GATHER_FLOWER));
+				commands.Add(new BeeCommand(hive, BeeCommandTypes.DEPOSIT_GOODS));
+				worker.SetCurrentState(null);
+				worker.SetGlobalState(new BeeGlobalState(worker, worker.SaveData.mStateMachine, commands));
+				game.Click("widget GameSpeedVeryFast");
+				Assert.True(ThreatTests.WaitFor(game, 60, () => worker.GetAvailableSpace() <= 0));
+				Assert.Equal(nectar, flower.Nector + worker.GetNector(flower.Type));
+
+				// it deposits inside the hive only, then goes back to the flower
+				bool outside = false;
+				Assert.True(ThreatTests.WaitFor(game, 60, delegate()
+				{
+					outside |= worker.SaveData.mStateMachine.CurrentState is BeeDeposit && !worker.IsInHive;
+					return worker.SaveData.mStateMachine.CurrentState is BeeCollect && worker.GetAvailableSpace() > 0;
+				}));
+				Assert.False(outside);
+			}
+		}
+
+		[Fact]
+		public void ACollectorKeepsItsRoundToAYoungFlowerThroughItsRecheckAndDepositsInTheHiveOnly()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Bee worker = Game.PlayerHive().GetWorkerBees()[0];
+				worker.SetCurrentState(null);
+				worker.SetGlobalState(new BeeCollectGlobalState(BeeDanceType.Flower_Clover));
+				BeeCollectGlobalState state = (BeeCollectGlobalState)worker.SaveData.mStateMachine.GlobalState;
+				List<BeeCommand> commands = state.Commands;
+				Assert.Equal(BeeCommandTypes.POLLENATE_FLOWER, commands[1].mType);
+				bool outside = false;
+				ThreatTests.WaitFor(game, 20, delegate()
+				{
+					outside |= worker.SaveData.mStateMachine.CurrentState is BeeDeposit && !worker.IsInHive;
+					return false;
+				});
+				Assert.Equal(FlowerState.YOUNG, ((Flower)commands[1].mTarget).State);
+				Assert.Same(commands, state.Commands);
+				Assert.False(outside);
 			}
 		}
 
@@ -381,6 +438,25 @@ namespace BeeGame.Tests
 		}
 
 		[Fact]
+		public void AHiveWithMoreBeesThanOneGroupSendsEveryBeeOnTheSwarm()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Hive hive = Game.PlayerHive();
+				InGame inGame = Camera.main.GetComponent<InGame>();
+				hive.Size = 2;
+				for (int i = 0; i < 3; i++)
+				{
+					hive.AddWorkerBee(inGame.CreateBeeWorker(new BeeSaveData(), hive));
+				}
+				hive.Water = 0;
+				hive.CalculateSwarmChance();
+				hive.TryToSwarm();
+				Assert.True(hive.GetWorkerBees().TrueForAll(delegate(Bee bee) { return bee.IsSwarming; }));
+			}
+		}
+
+		[Fact]
 		public void WaterAndFlowerDialogsShowTheirGaugesAndRefillSendsTheBeekeeper()
 		{
 			using (Game game = Game.FreePlay())
@@ -425,6 +501,21 @@ namespace BeeGame.Tests
 				hive.GenerateHoney();
 				hive.GenerateHoney();
 				Assert.Equal(drops + 10, hive.HiveTotalHoneyDrops());
+			}
+		}
+
+		[Fact]
+		public void BeeFoodFillsTheBottomJarOfAHiveThatHasNoJarLeft()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Hive hive = Game.PlayerHive();
+				// an animal taking honey from the empty bottom jar takes the jar away
+				hive.RemoveHoneyDrops(1);
+				Assert.Equal(0, hive.GetNumberHoneyBars());
+				hive.AddPowerup(ProductManager.Instance.GetApplicationProduct(13));
+				Assert.Equal(1, hive.GetNumberHoneyBars());
+				Assert.Equal(Hive.HONEY_DROPS_PER_JAR, hive.HiveTotalHoneyDrops());
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace BeeGame.Tests
 		}
 
 		// runs frames until the condition holds, for at most the given game seconds
-		private static bool WaitFor(Game game, float seconds, Func<bool> condition)
+		internal static bool WaitFor(Game game, float seconds, Func<bool> condition)
 		{
 			float end = Time.time + seconds;
 			while (!condition())

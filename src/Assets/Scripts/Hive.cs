@@ -392,11 +392,11 @@ public class Hive : MapEntity
 		mIsSwarming = true;
 		
 		// loop through and assemble factory groups
-		for (j = 0; j < factoryGroupSize; j++)
+		for (j = 0; j < numFactoryGroups; j++)
 		{
-			for (i = 0; i < numFactoryGroups; i++)
+			for (i = j * factoryGroupSize; i < (j + 1) * factoryGroupSize; i++)
 			{
-				if (i == 0)
+				if (i == j * factoryGroupSize)
 				{
 					mBees[i].SetCurrentState(new BeeSwarm(mBees[i], this));
 					lastSwamedBee = mBees[i];
@@ -411,9 +411,9 @@ public class Hive : MapEntity
 		
 		// take care of the remainder - we'll attach it to the last set of bees created
 		int remainder = numBees - (numFactoryGroups * factoryGroupSize);
-		for (i = 0; i < remainder; i++)
+		for (i = numBees - remainder; i < numBees; i++)
 		{
-			if (i == 0)
+			if (i == numBees - remainder)
 			{
 				mBees[i].SetCurrentState(new BeeSwarm(mBees[i], this));
 				lastSwamedBee = mBees[i];
@@ -575,7 +575,7 @@ public class Hive : MapEntity
 		
 		// generate it based on the number of factory bees, and level of the hive
 		float leftOver = numFactoryBees * 4 * HiveEfficiency;
-		float splitAmount = numFactoryBees;
+		float splitAmount = numFactoryBees * HiveEfficiency;
 		
 		int numFlowerUsed = 4;
 		bool[] flowerUsed = new bool[4] { true, true, true, true };
@@ -1231,8 +1231,9 @@ public class Hive : MapEntity
     {
 	    // easy functions
 	    HiveHoney mBottom = GetHoney(0);
+	    if (mBottom == null) { mBottom = AddHoney(); }
 	    float mRemainingAmount = HONEY_DROPS_PER_JAR - mBottom.TotalBarHoneyDrops();
-	    AddHoneyDrops(FlowerType.CLOVER, mRemainingAmount);
+	    mBottom.mAmounts[(int) FlowerType.CLOVER] += mRemainingAmount;
     }
 
 	public bool HasBeetleStrip()

@@ -100,7 +100,8 @@ public class BeeCollect : BasicState
                     fAvailableCollect = flooredCollect;
                     target.AddNector(flower.Type, flooredCollect);
         	        mTotalNectorCollected += (int)flooredCollect;
-                    flower.Nector = nector - flooredCollect;
+                    nector -= flooredCollect;
+                    flower.Nector = nector;
                 }
                 
                 if(pollen < fAvailableCollect)

@@ -96,7 +96,7 @@ class BeeCollectGlobalState : BasicGlobalState
                 }
                 else
                 {
-                    if( this.mTarget2.IsAlive == false || target2 == null || target2.State != FlowerState.NORMAL)
+                    if( this.mTarget2.IsAlive == false || target2 == null || target2.State != FlowerState.YOUNG)
                     {
                         this.GetNewCommands();
                     }
@@ -174,6 +174,7 @@ class BeeCollectGlobalState : BasicGlobalState
 				{
 					BeeHiveTransition transitionHiveFix = new BeeHiveTransition(this.Entity, bee.BeeHive.GetAccessNode(), false);
 					this.StateMachine.ChangeCurrentState(transitionHiveFix);
+					this.mCurrentCommand = -1;
 				}
 				else
 				{

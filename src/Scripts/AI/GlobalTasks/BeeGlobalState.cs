@@ -163,6 +163,7 @@ class BeeGlobalState : BasicGlobalState
                 {
                     BeeHiveTransition transitionHiveFix = new BeeHiveTransition(this.Entity, bee.BeeHive.GetAccessNode(), false);
                     this.StateMachine.ChangeCurrentState(transitionHiveFix);
+                    this.mCurrentCommand = -1;
                 }
                 else
                 {
