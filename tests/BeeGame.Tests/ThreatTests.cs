@@ -97,6 +97,18 @@ namespace BeeGame.Tests
 		}
 
 		[Fact]
+		public void AnAnimalThatFindsNoHoneyInTheHiveItBreachedGoesHomeAtOnce()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Hive hive = Game.PlayerHive();
+				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(1, "2");
+				Assert.True(WaitFor(game, 90, () => hive.Breached));
+				Assert.True(WaitFor(game, 2, () => !hive.IsUnderAttack));
+			}
+		}
+
+		[Fact]
 		public void AWaspPatrolsTheFlowersAndAttacksABeeThatComesToItsFlower()
 		{
 			using (Game game = Game.FreePlay())
@@ -229,6 +241,20 @@ namespace BeeGame.Tests
 				game.Click("widget GameSpeedVeryFast");
 				Assert.True(WaitFor(game, 150, () => worker == null));
 				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED));
+			}
+		}
+
+		[Fact]
+		public void AWorkerSentAgainstAWaspWhenThereIsNoneStaysAtWorkInItsHive()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Bee worker = Game.PlayerHive().GetWorkerBees()[0];
+				worker.SetCurrentState(null);
+				worker.SetGlobalState(new BeeAttackGlobalState(BeeDanceType.Attack_Wasp));
+				game.Click("widget GameSpeedVeryFast");
+				Assert.True(WaitFor(game, 10, () => worker.SaveData.mStateMachine.CurrentState is BeeFactoryState));
+				Assert.False(WaitFor(game, 30, () => !worker.IsInHive));
 			}
 		}
 

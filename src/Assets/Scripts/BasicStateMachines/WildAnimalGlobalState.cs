@@ -30,6 +30,10 @@ class WildAnimalGlobalState:BasicGlobalState
     
     public override void Enter ()
     {
+        if(null == mHiveToAttack)
+        {
+            return;
+        }
         mCurrentAnimalState = WildAnimalState.MOVE_TO_TARGET;
         MoveState moveState = new MoveState(Entity, mHiveToAttack.CurrentNode.GetFriend(GridFriendDir.SOUTH_EAST));
         StateMachine.ChangeCurrentState(moveState);

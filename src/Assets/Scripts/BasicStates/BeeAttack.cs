@@ -45,6 +45,7 @@ public class BeeAttack : BasicState
 		if((Entity as Bee).Health <= 0.0f)
 		{
 			mIsDone = true;
+			return;
 		}
 		
 		if(null == mTarget)
@@ -63,7 +64,7 @@ public class BeeAttack : BasicState
 			mAttackRate = 0.0f;
 			
 			float probChance = UnityEngine.Random.Range(0.0f, 1.0f);
-			if(probChance >= (Entity as Bee).HitRate)
+			if(probChance < (Entity as Bee).HitRate)
 			{
 				int amtDamage = 2;
 				if((Entity as Bee).Style == BeeStyle.AGGRESSIVE)
@@ -102,7 +103,10 @@ public class BeeAttack : BasicState
 				}
 				// update the 'being attack counter thingy' that shows that a bee is being attacked
 				// put a damage indication over the enemy bee
-				(Entity as Bee).AttackAlert.ShowTemp(0.25f);
+				if(null != (Entity as Bee).AttackAlert)
+				{
+					(Entity as Bee).AttackAlert.ShowTemp(0.25f);
+				}
 				mTarget.AddNotification("-" + amtDamage, Color.red, AlertType.AT_COUNT);
 			}
 		}

@@ -279,7 +279,7 @@ class BeeAttackGlobalState : BasicGlobalState
             StateMachine.ChangeCurrentState(null);
         }
         
-        if(mCommands[0].mTarget != null)
+        if(mCommands[0].mTarget != null && null == StateMachine.CurrentState)
         {
             if((Entity as Bee).IsInHive)
             {

@@ -85,7 +85,7 @@ public class WildAnimalAttackState:BasicState
                     }
                     if(mTarget.GetNumberHoneyBars() <= 0)
                     {
-                        mLoiterTimer += elapsed;
+                        mLoiterTimer += mAttackTimer;
                         if(mLoiterTimer >= 1.0f)
                         {
                             mIsDone = true;

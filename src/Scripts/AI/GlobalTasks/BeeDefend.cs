@@ -71,7 +71,7 @@ public class BeeDefend : BasicState
                 }
             }
             float roll = UnityEngine.Random.Range(0.0f, 1.0f);
-            if (roll >= (this.Entity as Bee).HitRate)   // Then we have hit the bee
+            if (roll < (this.Entity as Bee).HitRate)   // Then we have hit the bee
             {
                 // Damage the target bee
                 currentBeeTarget.DamageBee(2);

@@ -77,6 +77,7 @@ class BeeGuardGlobalState : BasicGlobalState
                         defend = new BeeDefend(this.Entity);
                         defend.AddTarget(targetStateMachine.CurrentTarget);
                         this.StateMachine.ChangeCurrentState(defend);
+                        subState = defend;
                     }
                 }
             }

@@ -217,7 +217,7 @@ public class Bee : MapEntity
 
         UpdateHealthGraphic();
 
-        if (mBeeData.mHealth <= 0)
+        if (mBeeData.mHealth <= 0 && mBeeData.mHealth + amount > 0)
         {
             KillBee();
         }
@@ -243,7 +243,10 @@ public class Bee : MapEntity
                 {
                     Metrics.GetInstance().IncrementMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED);
                 }
-                BeeHive.RemoveWorkerBee(this);
+                if (BeeHive != null)
+                {
+                    BeeHive.RemoveWorkerBee(this);
+                }
                 break;
 
             case BeeType.QUEEN_REGULAR:

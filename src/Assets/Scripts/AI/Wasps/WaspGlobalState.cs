@@ -115,7 +115,7 @@ class WaspGlobalState : BasicGlobalState
     {
         get
         {
-            return mCommands[mCurrentCommand].mType == BeeCommandTypes.ATTACK;
+            return mCurrentCommand > -1 && mCommands[mCurrentCommand].mType == BeeCommandTypes.ATTACK;
         }
     }
 
