@@ -31,7 +31,7 @@ namespace BeeGame.Tests
 		}
 
 		// runs frames until the condition holds, for at most the given game seconds
-		private static bool WaitFor(Game game, float seconds, Func<bool> condition)
+		internal static bool WaitFor(Game game, float seconds, Func<bool> condition)
 		{
 			float end = Time.time + seconds;
 			while (!condition())
@@ -95,6 +95,18 @@ namespace BeeGame.Tests
 				Assert.Equal(2 * Hive.HONEY_DROPS_PER_JAR, hive.HiveTotalHoneyDrops(), 3);
 				Assert.DoesNotContain("object AlertPossumAttack", game.Screen());
 				Assert.True(WaitFor(game, 60, () => possum == null));
+			}
+		}
+
+		[Fact]
+		public void AnAnimalThatFindsNoHoneyInTheHiveItBreachedGoesHomeAtOnce()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Hive hive = Game.PlayerHive();
+				Spawner<WildAnimalSpawner>("WildAnimalSpawner").ScheduledSpawn(1, "2");
+				Assert.True(WaitFor(game, 90, () => hive.Breached));
+				Assert.True(WaitFor(game, 2, () => !hive.IsUnderAttack));
 			}
 		}
 
@@ -231,6 +243,20 @@ namespace BeeGame.Tests
 				game.Click("widget GameSpeedVeryFast");
 				Assert.True(WaitFor(game, 150, () => worker == null));
 				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED));
+			}
+		}
+
+		[Fact]
+		public void AWorkerSentAgainstAWaspWhenThereIsNoneStaysAtWorkInItsHive()
+		{
+			using (Game game = Game.FreePlay())
+			{
+				Bee worker = Game.PlayerHive().GetWorkerBees()[0];
+				worker.SetCurrentState(null);
+				worker.SetGlobalState(new BeeAttackGlobalState(BeeDanceType.Attack_Wasp));
+				game.Click("widget GameSpeedVeryFast");
+				Assert.True(WaitFor(game, 10, () => worker.SaveData.mStateMachine.CurrentState is BeeFactoryState));
+				Assert.False(WaitFor(game, 30, () => !worker.IsInHive));
 			}
 		}
 
