@@ -169,7 +169,7 @@ public class Hive : MapEntity
 		Grid groundGrid = GameObject.Find("Ground").GetComponent<Grid>();
 		int xPos = (mHiveData.mCurNode.GridPosition % groundGrid.Depth) - 2;
 		int yPos = (mHiveData.mCurNode.GridPosition / groundGrid.Depth ) + 1;
-		mHiveData.mHiveEntranceNode = groundGrid.GetNode((yPos * groundGrid.Depth) + xPos);
+		mHiveData.mHiveEntranceNode = (xPos < 0) ? null : groundGrid.GetNode((yPos * groundGrid.Depth) + xPos);
     } // end OnCurrentNodeChanged
 	
     public bool IsReinforced()

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 public class MHGuiLoader : MHGuiMenu
 {
@@ -61,7 +62,7 @@ public class MHGuiLoader : MHGuiMenu
 						}
 						else 
 						{
-							mBasePos.x = float.Parse(x);
+							mBasePos.x = float.Parse(x, CultureInfo.InvariantCulture);
 						}
 						if(y == "SCREEN_HEIGHT")
 						{
@@ -77,7 +78,7 @@ public class MHGuiLoader : MHGuiMenu
 						}
 						else
 						{
-							mBasePos.y = float.Parse(y);	
+							mBasePos.y = float.Parse(y, CultureInfo.InvariantCulture);	
 						}
 					}
 					else if (elem.Name == "DefaultMenu")

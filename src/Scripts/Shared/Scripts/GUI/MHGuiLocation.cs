@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 // A named place in a gui document: <Location Name="L" X="0" Y="0" XStep="0" YStep="0"/>.
 // Position i of the location is (X + i * XStep, Y + i * YStep), in screen points from the
@@ -34,7 +35,7 @@ public class MHGuiLocation
 	{
 		if(root.HasAttribute(name))
 		{
-			return float.Parse(root.GetAttribute(name));
+			return float.Parse(root.GetAttribute(name), CultureInfo.InvariantCulture);
 		}
 		return 0.0f;
 	}
