@@ -38,6 +38,17 @@ namespace BeeGame.Tests
 			}
 		}
 
+		// at very fast speed, dances the Flower command and then Clover for the hive's first worker
+		private static void DanceWorkerToClover(Game game)
+		{
+				game.Click("widget GameSpeedVeryFast");
+				game.Click("object Hive ");
+				game.Click("widget BeeButton1 ");
+				Dance(game, 5, 7, 8, 13, 18);
+				game.Run("wait 1");
+				Dance(game, 5, 7, 8, 13, 15);
+		}
+
 		[Fact]
 		public void TheHiveMenuShowsTheHiveAndItsBeesWhileTheGamePauses()
 		{
@@ -194,12 +205,7 @@ namespace BeeGame.Tests
 			{
 				Hive hive = Game.PlayerHive();
 				Water water = World.GetInstance().GetWater()[0];
-				game.Click("widget GameSpeedVeryFast");
-				game.Click("object Hive ");
-				game.Click("widget BeeButton1 ");
-				Dance(game, 5, 7, 8, 13, 18);
-				game.Run("wait 1");
-				Dance(game, 5, 7, 8, 13, 15);
+				DanceWorkerToClover(game);
 				game.Run("wait 40");
 				Assert.True(World.GetInstance().GetFlowers().TrueForAll(delegate(Flower f) { return f.State == FlowerState.NORMAL; }));
 				Assert.True(hive.HiveTotalHoneyDrops() > 0);
@@ -233,16 +239,8 @@ namespace BeeGame.Tests
 					flower.Nector = 0;
 					flower.Pollen = 20;
 				}
-				game.Click("widget GameSpeedVeryFast");
-				game.Click("object Hive ");
-				game.Click("widget BeeButton1 ");
-				Dance(game, 5, 7, 8, 13, 18);
-				game.Run("wait 1");
-				Dance(game, 5, 7, 8, 13, 15);
-				for (int i = 0; i < 400 && flowers.TrueForAll(delegate(Flower f) { return f.Pollen > 0; }); i++)
-				{
-					game.Run("frames 1");
-				}
+				DanceWorkerToClover(game);
+				Assert.True(ThreatTests.WaitFor(game, 80, () => !flowers.TrueForAll(delegate(Flower f) { return f.Pollen > 0; })));
 				Assert.Equal(FlowerState.OLD, flowers.Find(delegate(Flower f) { return f.Pollen == 0; }).State);
 			}
 		}
