@@ -441,29 +441,37 @@ namespace BeeGame.Tests
 				game.Click("object Hive ");
 				game.Click("widget BeeButton2 ");
 				game.Click("widget CreateWorkerButton");
-				game.Run("wait 15.5");
-				Assert.Equal(2, hive.GetNumWorkerBees());
+				// no young flower: the clover worker's recheck finds no second flower and looks for new commands
+				World.GetInstance().GetFlowers().ForEach(delegate(Flower f) { f.State = FlowerState.NORMAL; });
+				DanceWorkerToClover(game);
+				Bee clover = hive.GetWorkerBees()[0];
+				Assert.True(ThreatTests.WaitFor(game, 20, () => hive.GetNumWorkerBees() == 2));
 				hive.Water = 0;
 				hive.CalculateSwarmChance();
 				hive.TryToSwarm();
-				game.Run("wait 3");
+				float swarmStart = Time.time;
+				game.Run("wait 1");
 				Assert.Contains("object AlertSwarmInProgress ", game.Screen());
-				Bee bee = hive.GetWorkerBees()[0];
-				Assert.True(bee.IsSwarming);
+				Bee bee = hive.GetWorkerBees()[1];
+				Assert.True(bee.IsSwarming && clover.IsSwarming);
 				// a swarming bee stops now and then: click it then
 				Vector3 last = Vector3.zero;
 				for (int i = 0; i < 40 && bee.Position != last; i++)
 				{
 					last = bee.Position;
-					game.Run("wait 0.5");
+					game.Run("frames 4");
 				}
-				game.Click("object Worker_Bee ");
+				Vector3 p = Camera.main.WorldToScreenPoint(bee.Position);
+				game.Run("click " + (int)p.x + " " + (int)(Screen.height - p.y));
 				hive.Water = 100;
 				hive.CalculateSwarmChance();
-				game.Click("widget GameSpeedVeryFast");
-				game.Run("wait 12");
+				// the clover worker left alone goes on swarming through its global state's recheck, then dies
+				Assert.True(ThreatTests.WaitFor(game, 25, () => Time.time - swarmStart > 25));
+				Assert.True(clover.SaveData.mStateMachine.CurrentState is BeeSwarm);
+				Assert.True(ThreatTests.WaitFor(game, 60, () => Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED) > 0));
 				Assert.Equal(1, hive.GetNumWorkerBees());
-				Assert.False(hive.GetWorkerBees()[0].IsSwarming);
+				Assert.Same(bee, hive.GetWorkerBees()[0]);
+				Assert.False(bee.IsSwarming);
 				Assert.Equal(1, Metrics.GetInstance().GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED));
 				// the dead bee left the hive's count once, so the next swarm sends the bee that stayed
 				Assert.Equal(hive.GetAllBees(false).Count, hive.TotalNumBees);

@@ -50,7 +50,7 @@ class BeeAttackGlobalState : BasicGlobalState
     public override void Update (float elapsed)
     {
         mRecheckTimer -= elapsed;
-        if(mRecheckTimer <= 0.0f)
+        if(mRecheckTimer <= 0.0f && !(StateMachine.CurrentState is BeeSwarm))
         {
             mRecheckTimer = BEE_RECHECK_TASKS_TIMER + UnityEngine.Random.value*2;
             if(mDanceType == BeeDanceType.Attack_Animal)

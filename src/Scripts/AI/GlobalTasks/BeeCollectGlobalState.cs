@@ -73,7 +73,7 @@ class BeeCollectGlobalState : BasicGlobalState
     public override void Update(float elapsed)
     {
         this.mRecheckTimer -= elapsed;
-        if( this.mRecheckTimer <= 0.0f)
+        if( this.mRecheckTimer <= 0.0f && !(this.StateMachine.CurrentState is BeeSwarm))
         {
             this.mRecheckTimer = BeeCollectGlobalState.BEE_RECHECK_TASKS_TIMER + UnityEngine.Random.value * 2.0f;
             if( this.mDanceType == BeeDanceType.Water)
