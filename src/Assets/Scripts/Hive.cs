@@ -288,7 +288,7 @@ public class Hive : MapEntity
 		{
 			return 0.1f;
 		}
-		if (queenHealth >= HIVE_BREACH_LIMIT)
+		if (queenHealth >= 0.8f)
 		{
 			return 0.05f;
 		}
@@ -304,7 +304,7 @@ public class Hive : MapEntity
 		{
 			return 0.2f;
 		}
-		if (queenHealth >= SWARM_IMMINENT_ALERT)
+		if (queenHealth >= 0.4f)
 		{
 			return 0.25f;
 		}
