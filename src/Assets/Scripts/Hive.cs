@@ -1059,19 +1059,19 @@ public class Hive : MapEntity
 			switch (type)
 			{
 			case HiveCommandType.hct_Create_Bee_Guard:
-				mPollenRequired = 75;
-				mNectarRequired = 75;
-				mJellyRequired = 15;
+				mPollenRequired = HiveCreateBeeState.GUARD_MAKE_COST_POLLEN;
+				mNectarRequired = HiveCreateBeeState.GUARD_MAKE_COST_NECTOR;
+				mJellyRequired = HiveCreateBeeState.GUARD_MAKE_COST_ROYAL_JELLY;
 				break;
 			case HiveCommandType.hct_Create_Bee_Queen:
-				mPollenRequired = 150;
-				mNectarRequired = 150;
-				mJellyRequired = 400;
+				mPollenRequired = HiveCreateBeeState.QUEEN_MAKE_COST_POLLEN;
+				mNectarRequired = HiveCreateBeeState.QUEEN_MAKE_COST_NECTOR;
+				mJellyRequired = HiveCreateBeeState.QUEEN_MAKE_COST_ROYAL_JELLY;
 				break;
 			case HiveCommandType.hct_Create_Bee_Worker:
-				mPollenRequired = 50;
-				mNectarRequired = 50;
-				mJellyRequired = 15;
+				mPollenRequired = HiveCreateBeeState.WORKER_MAKE_COST_POLLEN;
+				mNectarRequired = HiveCreateBeeState.WORKER_MAKE_COST_NECTOR;
+				mJellyRequired = HiveCreateBeeState.WORKER_MAKE_COST_ROYAL_JELLY;
 				break;
 			}
 
