@@ -1075,15 +1075,15 @@ public class Hive : MapEntity
 				break;
 			}
 
-			if ((int) GetTotalNectarInt() < mNectarRequired)
+			if (GetTotalNectarInt() < mNectarRequired)
 			{
 				mNectarRequired = -1;
 			}
-			if ((int) GetTotalPollenInt() < mPollenRequired)
+			if (GetTotalPollenInt() < mPollenRequired)
 			{
 				mPollenRequired = -1;
 			}
-			if ((int) mPlayer.RoyalJelly < mJellyRequired)
+			if (mPlayer.RoyalJelly < mJellyRequired)
 			{
 				mJellyRequired = -1;
 			}
@@ -1958,7 +1958,7 @@ public class Hive : MapEntity
 				MHGuiMenuElement mHivePower = null;
 				if (mMenu.FindElement("HiveSizeColor", ref mHivePower))
 				{
-					mHivePower.Width = ((((float)mHiveData.mSize) * 0.2f) * (119 * MHGUI.ScreenWidthRatio));
+					mHivePower.Width = ((mHiveData.mSize * 0.2f) * (119 * MHGUI.ScreenWidthRatio));
 				}
 
 				// set the water amount - this is a percentage of the max
@@ -2192,7 +2192,7 @@ public class Hive : MapEntity
 				if (InGame.DemoClicked == false && World.GetInstance().Year == 1)
 				{
 					element = null;
-					if ((int)World.GetInstance().CurrentSeason < (int)Season.SUMMER && mMenu.FindElement("CreateGuardButton", ref element))
+					if (World.GetInstance().CurrentSeason < Season.SUMMER && mMenu.FindElement("CreateGuardButton", ref element))
 					{
 						element.SetVisible(false);
 					}
