@@ -1990,9 +1990,9 @@ public class Hive : MapEntity
 					foreach (HiveHoney mHoneyBar in mHiveData.mHoney)
 					{
 						iTotalHoney = mHoneyBar.TotalBarHoneyDrops();
-						if (iTotalHoney > 0 && iTotalHoney < 20)
+						if (iTotalHoney > 0 && iTotalHoney < HONEY_DROPS_PER_JAR)
 						{
-							mHoneyElement.Width = (mHoneyBar.TotalBarHoneyDrops() / 20) * (119 * MHGUI.ScreenWidthRatio);
+							mHoneyElement.Width = (mHoneyBar.TotalBarHoneyDrops() / HONEY_DROPS_PER_JAR) * (119 * MHGUI.ScreenWidthRatio);
 							break;
 						}
 					}
