@@ -1971,12 +1971,12 @@ public class Hive : MapEntity
 				MHGuiMenuElement mHoneyElement = null;
 				if (mMenu.FindElement("HoneyBorder", ref mHoneyElement))
 				{
-					int iSeconds = mHiveData.mHoney.Count - 1;
-					if (iSeconds < 0)
+					int filledBars = mHiveData.mHoney.Count - 1;
+					if (filledBars < 0)
 					{
-						iSeconds = 0;
+						filledBars = 0;
 					}
-					mHoneyElement.Text = "Honey Filled:  " + iSeconds;
+					mHoneyElement.Text = "Honey Filled:  " + filledBars;
 				}
 
 				// set the honey amount, we only show the first bar since it's
