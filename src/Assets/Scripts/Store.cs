@@ -238,7 +238,7 @@ public class Store : MonoBehaviour
         mCurrentProduct = productToDisplay;
 
         CalculateTotal();
-        Texture texture2;
+        Texture texture;
 		
 		 if ((((mCurrentProduct.ProductID == 1 || 
 		        mCurrentProduct.ProductID == 2) && 
@@ -246,16 +246,16 @@ public class Store : MonoBehaviour
 			 (mCurrentProduct.ProductID == 12 &&
 			  World.GetInstance().GetNumWater() >= 24))
 		{
-            texture2 = Resources.Load(productToDisplay.SmallImage, typeof(Texture)) as Texture;
+            texture = Resources.Load(productToDisplay.SmallImage, typeof(Texture)) as Texture;
 		} 
 		else
 		{
-            texture2 = Resources.Load(productToDisplay.Image, typeof(Texture)) as Texture;
+            texture = Resources.Load(productToDisplay.Image, typeof(Texture)) as Texture;
 		}
 
-        if (texture2)
+        if (texture)
         {
-            mCurrentTexture = texture2;
+            mCurrentTexture = texture;
         }
 
     }
