@@ -111,8 +111,8 @@ public class Metrics : MonoBehaviour {
     }
 
     private static void CreateMetrics() {
-        GameObject playerObj = new GameObject("Metrics");
-        mInstance = playerObj.AddComponent<Metrics>();
+        GameObject metricsObj = new GameObject("Metrics");
+        mInstance = metricsObj.AddComponent<Metrics>();
     }
 
 }
