@@ -651,7 +651,7 @@ class InGame : MonoBehaviour
                         }                         
 
                         chance = UnityEngine.Random.value;
-                        Flower flower1 = CreateFlower(new FlowerSaveData(), (FlowerType)1, (i < 2 || chance >= 0.50f) ? (FlowerState)1 : (FlowerState)0);
+                        Flower flower1 = CreateFlower(new FlowerSaveData(), FlowerType.CLOVER, (i < 2 || chance >= 0.50f) ? FlowerState.NORMAL : FlowerState.YOUNG);
                         flower1.SetPositionAndNode(node1);
                         flower1.Nector = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
                         flower1.Pollen = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
@@ -755,7 +755,7 @@ class InGame : MonoBehaviour
                         }                         
 
                         chance = UnityEngine.Random.value;
-                        Flower flower1 = CreateFlower(new FlowerSaveData(), (FlowerType)1, (i < 2 || chance >= 0.50f) ? (FlowerState)1 : (FlowerState)0);
+                        Flower flower1 = CreateFlower(new FlowerSaveData(), FlowerType.CLOVER, (i < 2 || chance >= 0.50f) ? FlowerState.NORMAL : FlowerState.YOUNG);
                         flower1.SetPositionAndNode(node1);                        
                         flower1.Nector = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
                         flower1.Pollen = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
@@ -787,7 +787,7 @@ class InGame : MonoBehaviour
                         }                         
 
                         chance = UnityEngine.Random.value;
-                        Flower flower1 = CreateFlower(new FlowerSaveData(), (FlowerType)2, (i < 2 || chance >= 0.50f) ? (FlowerState)1 : (FlowerState)0);
+                        Flower flower1 = CreateFlower(new FlowerSaveData(), FlowerType.BUCKWHEAT, (i < 2 || chance >= 0.50f) ? FlowerState.NORMAL : FlowerState.YOUNG);
                         flower1.SetPositionAndNode(node1);                        
                         flower1.Nector = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
                         flower1.Pollen = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
@@ -860,7 +860,7 @@ class InGame : MonoBehaviour
                         } 
 
                         chance = UnityEngine.Random.value;
-                        Flower flower1 = CreateFlower(new FlowerSaveData(), (FlowerType)1, (i < 2 || chance >= 0.50f) ? (FlowerState)1 : (FlowerState)0);
+                        Flower flower1 = CreateFlower(new FlowerSaveData(), FlowerType.CLOVER, (i < 2 || chance >= 0.50f) ? FlowerState.NORMAL : FlowerState.YOUNG);
                         flower1.SetPositionAndNode(node1);                        
                         flower1.Nector = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
                         flower1.Pollen = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
@@ -892,7 +892,7 @@ class InGame : MonoBehaviour
                         } 
 
                         chance = UnityEngine.Random.value;
-                        Flower flower1 = CreateFlower(new FlowerSaveData(), (FlowerType)3, (i < 2 || chance >= 0.50f) ? (FlowerState)1 : (FlowerState)0);
+                        Flower flower1 = CreateFlower(new FlowerSaveData(), FlowerType.TUPELO, (i < 2 || chance >= 0.50f) ? FlowerState.NORMAL : FlowerState.YOUNG);
                         flower1.SetPositionAndNode(node1);                        
                         flower1.Nector = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
                         flower1.Pollen = (flower1.State == FlowerState.NORMAL) ? 500 : 0; //random high amount
