@@ -117,7 +117,7 @@ public sealed class Utilities
 		try
 		{
 			binDat.Binder = new VersionDeserializationBinder();
-			binDat.Serialize(saveFile, (System.Object)data);
+			binDat.Serialize(saveFile, data);
 			File.WriteAllBytes(path, saveFile.ToArray());
 			t = true;
 		}
@@ -170,7 +170,7 @@ public sealed class Utilities
             {
                 Debug.Log("Derserializing data");
                 sFillLists.Clear();
-                value = (System.Object)binDat.Deserialize(saveFile);
+                value = binDat.Deserialize(saveFile);
                 foreach (Action fill in sFillLists)
                 {
                     fill();
