@@ -106,7 +106,7 @@ public sealed class Utilities
 
 	public bool Save(string filename, ISerializable data)
 	{
-		bool t = false;
+		bool saved = false;
 		FileIOPermission fp = new FileIOPermission(PermissionState.None);
 		fp.AddPathList(FileIOPermissionAccess.Write, Application.persistentDataPath);
 		string path = Users.GetInstance().GetSaveLocation(filename);
@@ -119,7 +119,7 @@ public sealed class Utilities
 			binDat.Binder = new VersionDeserializationBinder();
 			binDat.Serialize(saveFile, data);
 			File.WriteAllBytes(path, saveFile.ToArray());
-			t = true;
+			saved = true;
 		}
 		catch (Exception e)
 		{
@@ -133,7 +133,7 @@ public sealed class Utilities
 			saveFile.Close();
 		}
 
-		return t;
+		return saved;
 	}
 
 
