@@ -29,7 +29,7 @@ public class World : MonoBehaviour {
 	public void CreateWorld()
 	{
         GameObject world = new GameObject("World");
-        mInstance = world.AddComponent<World>() as World;
+        mInstance = world.AddComponent<World>();
 	}
  
     public static World GetInstance()

@@ -51,7 +51,7 @@ public class WildAnimalSpawner : Spawner
         InGame igState = mainCam.GetComponent<InGame>();
         // Set up the health bar
         gameObject = Instantiate(igState.mHealthBarGraphic) as GameObject;
-		HealthBar healthbar = gameObject.GetComponentInChildren<HealthBar>() as HealthBar;
+		HealthBar healthbar = gameObject.GetComponentInChildren<HealthBar>();
 		gameObject.transform.parent = animal.transform;
 		animal.HealthGraphic = healthbar;
 

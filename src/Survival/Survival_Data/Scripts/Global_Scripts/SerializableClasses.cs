@@ -94,7 +94,7 @@ public class HiveSaveData : MapEntitySaveData
         mColor = info.GetInt32("mColor");
 
         Grid grid = GameObject.Find("Ground").GetComponent<Grid>();
-        mHiveEntranceNode = grid.GetNode((int)info.GetInt32("EntranceNode"));
+        mHiveEntranceNode = grid.GetNode(info.GetInt32("EntranceNode"));
 
         if (mPowerups == null)
         {
