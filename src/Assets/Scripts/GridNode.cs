@@ -27,8 +27,8 @@ public class GridNode {
 		mWorldPosition = world_pos;
 		mGridPosition = grid_pos;
 		mType = GridNodeType.NORMAL;
-		mFriends = new GridNode[6];
-		mEdges = new GridEdge[6];
+		mFriends = new GridNode[(int)GridFriendDir.COUNT];
+		mEdges = new GridEdge[(int)GridFriendDir.COUNT];
 		mEntities = new List<WeakReference>();
 	}
 

@@ -19,11 +19,11 @@ public class PlayerSaveData : ISerializable {
         mScore = 0;
         mMoney = 500;
         mRoyalJelly = 500;
-        mHoneyJars = new int[4];
+        mHoneyJars = new int[(int)ResourceType.COUNT];
         mPropolis = 0;
-        mNectar = new float[4];
+        mNectar = new float[(int)FlowerType.COUNT];
         mGameSpeed = 1.0f;
-        for (int i = 0; i < 4; ++i) { mHoneyJars[i] = 0; mNectar[i] = 25.0f; }
+        for (int i = 0; i < (int)FlowerType.COUNT; ++i) { mHoneyJars[i] = 0; mNectar[i] = 25.0f; }
         
         
     }

@@ -143,7 +143,7 @@ internal class PathFinding
 			// work on each edge of the node
 			GridNode tempNode;
 			GridEdge edge;
-			for (int j = 0; j < 6; ++j)
+			for (int j = 0; j < (int)GridFriendDir.COUNT; ++j)
 			{
 				edge = node.GetEdge((GridFriendDir)j);
 				if (edge == null)

@@ -341,9 +341,9 @@ public class FlowerSaveData : MapEntitySaveData{
 		mState = FlowerState.COUNT;
 		mNector = 0;
 		mPollen = 0;
-		mPollenRecived = new float[4];
+		mPollenRecived = new float[(int)FlowerType.COUNT];
 
-		for (int i = 0; i < 4; ++i) {
+		for (int i = 0; i < (int)FlowerType.COUNT; ++i) {
 			mPollenRecived[i] = 0.0f;
 		}
 	}

@@ -189,7 +189,7 @@ public class HiveSaveData : MapEntitySaveData
     {
         for (int i = 0; i < mHoney.Count; i++)
         {
-            if (mHoney[i].TotalBarHoneyDrops() >= 20.0f)
+            if (mHoney[i].TotalBarHoneyDrops() >= Hive.HONEY_DROPS_PER_JAR)
             {
                 mHoney.RemoveAt(i);
                 return true;
