@@ -27,9 +27,7 @@ public class UserSaveData : ISerializable{
 		info.AddValue( "mUsers", Utilities.ListToArray(mUsers) );
 		info.AddValue( "mCurrentUser", mCurrentUser );
 		info.AddValue( "Volume", (double)UnityEngine.AudioListener.volume);
-		bool flag=AudioManager.GetInstance().IsMusicMuted;
-		info.AddValue("MusicMute",flag);
-		flag=AudioManager.GetInstance().IsSoundMuted;
-		info.AddValue("SoundMute",flag);
+		info.AddValue("MusicMute",AudioManager.GetInstance().IsMusicMuted);
+		info.AddValue("SoundMute",AudioManager.GetInstance().IsSoundMuted);
 	}
 }
