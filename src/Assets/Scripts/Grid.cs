@@ -19,18 +19,18 @@ public class Grid : MonoBehaviour {
 	private Vector3 world_start; //top left most node of grid.
 	
 	public void Awake() {
-		GameObject Terrain = gameObject.transform.FindChild("Terrain").gameObject;
-		Vector3 size = Terrain.renderer.bounds.size;
+		GameObject terrain = gameObject.transform.FindChild("Terrain").gameObject;
+		Vector3 size = terrain.renderer.bounds.size;
 		mWidth = (int)(size.x / 32);
 		mDepth = (int)(size.z / 32);
 		world_start = gameObject.transform.position - (size * 0.5f) + new Vector3(225, 0, 0);
 		Debug.Log ("[Grid::Awake()][Width: " + mWidth + " | Depth: " + mDepth + "]");
 		mNodes = new GridNode[mWidth * mDepth];
    		int index = 0;
-		int index2 = 0;
+		int friendIndex = 0;
 		bool even_row = false;
 		bool grounded = true;
-		GameObject[] g_objects = GameObject.FindGameObjectsWithTag("Bridge");
+		GameObject[] bridges = GameObject.FindGameObjectsWithTag("Bridge");
 		#region ground assignment
 		for(int x = 0; x < mWidth; x++) {
 			for(int y = 0; y < mDepth; y++) {
@@ -42,7 +42,7 @@ public class Grid : MonoBehaviour {
 				RaycastHit hit;
 				hit = new RaycastHit();
 				bool foundOffBridge = false;
-				foreach(GameObject go in g_objects) {
+				foreach(GameObject go in bridges) {
 					ray = new Ray(target, Vector3.down);
 					hit = new RaycastHit();
 					if(go.collider.Raycast(ray, out hit, 600)) {
@@ -73,35 +73,35 @@ public class Grid : MonoBehaviour {
 				if(x > 0) {	
 					//If in a even row
 					if(even_row) {
-						index2 = (x - 1) * mDepth + y;
+						friendIndex = (x - 1) * mDepth + y;
 						
-						mNodes[index].SetFriend(GridFriendDir.SOUTH_WEST, mNodes[index2]);
-						mNodes[index2].SetFriend(GridFriendDir.NORTH_EAST, mNodes[index]);
+						mNodes[index].SetFriend(GridFriendDir.SOUTH_WEST, mNodes[friendIndex]);
+						mNodes[friendIndex].SetFriend(GridFriendDir.NORTH_EAST, mNodes[index]);
 						
 						if(y + 1 < mDepth) {
-							index2 = (x - 1) * mDepth + (y + 1);
+							friendIndex = (x - 1) * mDepth + (y + 1);
 							
-							mNodes[index].SetFriend(GridFriendDir.NORTH_WEST, mNodes[index2]);
-							mNodes[index2].SetFriend(GridFriendDir.SOUTH_EAST, mNodes[index]);
+							mNodes[index].SetFriend(GridFriendDir.NORTH_WEST, mNodes[friendIndex]);
+							mNodes[friendIndex].SetFriend(GridFriendDir.SOUTH_EAST, mNodes[index]);
 						}
 					} else {
 						if(y > 0) {
-							index2 = (x - 1) * mDepth + (y - 1);
+							friendIndex = (x - 1) * mDepth + (y - 1);
 							
-							mNodes[index].SetFriend(GridFriendDir.SOUTH_WEST, mNodes[index2]);
-							mNodes[index2].SetFriend(GridFriendDir.NORTH_EAST, mNodes[index]);
+							mNodes[index].SetFriend(GridFriendDir.SOUTH_WEST, mNodes[friendIndex]);
+							mNodes[friendIndex].SetFriend(GridFriendDir.NORTH_EAST, mNodes[index]);
 						}
-						index2 = (x - 1) * mDepth + y;
+						friendIndex = (x - 1) * mDepth + y;
 						
-						mNodes[index].SetFriend(GridFriendDir.NORTH_WEST, mNodes[index2]);
-						mNodes[index2].SetFriend(GridFriendDir.SOUTH_EAST, mNodes[index]);
+						mNodes[index].SetFriend(GridFriendDir.NORTH_WEST, mNodes[friendIndex]);
+						mNodes[friendIndex].SetFriend(GridFriendDir.SOUTH_EAST, mNodes[index]);
 					}
 				}
 				if(y > 0) {
-					index2 = x * mDepth + (y - 1);
+					friendIndex = x * mDepth + (y - 1);
 					
-					mNodes[index].SetFriend(GridFriendDir.SOUTH, mNodes[index2]);
-					mNodes[index2].SetFriend(GridFriendDir.NORTH, mNodes[index]);
+					mNodes[index].SetFriend(GridFriendDir.SOUTH, mNodes[friendIndex]);
+					mNodes[friendIndex].SetFriend(GridFriendDir.NORTH, mNodes[index]);
 				}
 			}
 		}
@@ -155,27 +155,27 @@ public class Grid : MonoBehaviour {
 		}
 		int index = x * mDepth + y;
 		
-		GridNode b = mNodes[index];
-		if(b.Type != GridNodeType.NORMAL || b == old) {
+		GridNode node = mNodes[index];
+		if(node.Type != GridNodeType.NORMAL || node == old) {
 			//Need to find alternate spot
-			LinkedList<GridNode> mQueue = new LinkedList<GridNode>();
-			LinkedList<GridNode> mTouched = new LinkedList<GridNode>();
-			mQueue.AddLast(b);
-			mTouched.AddLast(b);
-			while((b.Type != GridNodeType.NORMAL || b == old) && mQueue.Count > 0) {
-				b = mQueue.First.Value;
-				mQueue.RemoveFirst();
-				if(b.Type != GridNodeType.NORMAL || b == old) {
-					foreach(GridNode n in b.GetFriends()) {
-						if(n != null && n != old && !mTouched.Contains(n)) {
-							mQueue.AddLast(n);
-							mTouched.AddLast(n);
+			LinkedList<GridNode> queue = new LinkedList<GridNode>();
+			LinkedList<GridNode> touched = new LinkedList<GridNode>();
+			queue.AddLast(node);
+			touched.AddLast(node);
+			while((node.Type != GridNodeType.NORMAL || node == old) && queue.Count > 0) {
+				node = queue.First.Value;
+				queue.RemoveFirst();
+				if(node.Type != GridNodeType.NORMAL || node == old) {
+					foreach(GridNode n in node.GetFriends()) {
+						if(n != null && n != old && !touched.Contains(n)) {
+							queue.AddLast(n);
+							touched.AddLast(n);
 						}
 					}
 				}
 			}
 		}
-		return b;
+		return node;
 	}
 
 	void OnMouseDown() {
