@@ -27,27 +27,27 @@ public class WaspSpawner : Spawner
 
 		// Set up commands for Wasp to go to a random subset of flowers.
 		// Max 5, fewest 1, up to 3 fewer than the total number of flowers.
-		int num = 5;
+		int patrolCount = 5;
 
 		// Check for too few flowers
 		if( flowers.Count < 8 )
 		{
-			num = flowers.Count - 3;
+			patrolCount = flowers.Count - 3;
 		}
 
 		// Always patrol at least 1 flower
-		if( num <= 0 )
+		if( patrolCount <= 0 )
 		{
-			num = 1;
+			patrolCount = 1;
 		}
 
 		// Generate the list of flowers to patrol
-		List<Flower> newFlowerList = new List<Flower>( num );
+		List<Flower> newFlowerList = new List<Flower>( patrolCount );
 
 		// Generate the list of patrol commands
-		List<BeeCommand> newTargetList = new List<BeeCommand>( num );
+		List<BeeCommand> newTargetList = new List<BeeCommand>( patrolCount );
 		int random = 0;
-		for( int i = 0; i < num; i++ )
+		for( int i = 0; i < patrolCount; i++ )
 		{
 			// Make sure the list doesn't contain duplicates
 			do

@@ -202,9 +202,9 @@ public class Flower : MapEntity {
 			string stateName = "FlowerState_" + curState;
 			bool enableState = curState == (int)State;
 			
-			Transform o = transform.FindChild(stateName);
-			if (o != null){
-				o.gameObject.SetActiveRecursively(enableState);
+			Transform child = transform.FindChild(stateName);
+			if (child != null){
+				child.gameObject.SetActiveRecursively(enableState);
 			}
 		}
 	}
