@@ -62,10 +62,10 @@ public class WildAnimalAttackState:BasicState
                 return;
             }
             mElapsed += elapsed;
-            mAttackTimer += (float)elapsed;
+            mAttackTimer += elapsed;
             if(mAttackTimer >= 1.0f)
             {
-                amtHoneyDamage = (float)mTarget.RemoveHiveHealth(attackingAnimal.HiveDamage);
+                amtHoneyDamage = mTarget.RemoveHiveHealth(attackingAnimal.HiveDamage);
                 if(amtHoneyDamage > 0)
                 {
                     notificationText = "Hive Damage -" + amtHoneyDamage;
@@ -75,7 +75,7 @@ public class WildAnimalAttackState:BasicState
 
                 if(true == mTarget.Breached)
                 {
-                    amountHoneyStolen = (float)mTarget.RemoveHoneyDrops(attackingAnimal.HoneyDamage);
+                    amountHoneyStolen = mTarget.RemoveHoneyDrops(attackingAnimal.HoneyDamage);
                     if(amountHoneyStolen > 0)
                     {
                         notificationText = " Honey Stolen -" + amountHoneyStolen;

@@ -152,7 +152,7 @@ public class BeeKeeperUpgradeHiveState : BasicState
                  newBee.BeeHive = mTarget;
 
                 List<BeeCommand> commands = new List<BeeCommand>();
-                commands.Add( new BeeCommand((MapEntity)mTarget, BeeCommandTypes.FACTORY));
+                commands.Add( new BeeCommand(mTarget, BeeCommandTypes.FACTORY));
 
                 BeeGlobalState gs = new BeeGlobalState(commands);
                 newBee.SetGlobalState(gs);

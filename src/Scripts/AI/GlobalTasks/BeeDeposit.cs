@@ -210,7 +210,7 @@ public class BeeDeposit : BasicState
             InGame dg = go.GetComponent<InGame>();
             if( dg)
             {
-                if ((int)(Entity as Bee).Type == (int)BeeType.WORKER)
+                if ((Entity as Bee).Type == BeeType.WORKER)
                 {
                     string messages = string.Empty;
 

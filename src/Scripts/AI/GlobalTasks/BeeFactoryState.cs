@@ -18,7 +18,7 @@ public class BeeFactoryState : BasicState
         Bee bee = this.Entity as Bee;
         if (bee != null)
         {
-            Hive hive = bee.BeeHive as Hive;
+            Hive hive = bee.BeeHive;
             if (hive != null)
             {
                 hive.IncrementFacotryBees();
@@ -57,7 +57,7 @@ public class BeeFactoryState : BasicState
         Bee bee = this.Entity as Bee;
         if (bee != null)
         {
-            Hive hive = bee.BeeHive as Hive;
+            Hive hive = bee.BeeHive;
             if (hive != null)
             {
                 hive.DecrementFactoryBees();
