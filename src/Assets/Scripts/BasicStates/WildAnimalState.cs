@@ -86,7 +86,7 @@ public class WildAnimalAttackState:BasicState
                     if(mTarget.GetNumberHoneyBars() <= 0)
                     {
                         mLoiterTimer += mAttackTimer;
-                        if(mLoiterTimer >= 1.0f)
+                        if(mLoiterTimer >= LOITER_TIME)
                         {
                             mIsDone = true;
                         }

@@ -97,7 +97,7 @@ public class BeeDeposit : BasicState
                 return;
             }
 
-            float depositAmount = 12.0f - bee.GetAvailableSpace(); // Amount the bee is carrying
+            float depositAmount = Bee.BeeMaxResources - bee.GetAvailableSpace(); // Amount the bee is carrying
 
             float depositMax = (int)(this.mDepositAvailable);
             this.mDepositAvailable -= (depositMax);
@@ -191,7 +191,7 @@ public class BeeDeposit : BasicState
                     }
                 }
 
-                if (bee.GetAvailableSpace() >= 12.0f)
+                if (bee.GetAvailableSpace() >= Bee.BeeMaxResources)
                 {
                     this.mIsDone = true;
                 }
