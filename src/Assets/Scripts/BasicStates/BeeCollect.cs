@@ -48,12 +48,12 @@ public class BeeCollect : BasicState
         
         if(mTarget)
         {	
-            Bee target = Entity as Bee;
-            if(!target)
+            Bee bee = Entity as Bee;
+            if(!bee)
             {
                 return;
             }
-            else if(target.Type == BeeType.GUARD)
+            else if(bee.Type == BeeType.GUARD)
             {
                 mPauseLength += Time.deltaTime;
                 if(mPauseLength >= GUARD_PAUSE_TIME)
@@ -70,7 +70,7 @@ public class BeeCollect : BasicState
                 return;
             }
             
-            float fAvailableCollect = target.GetAvailableSpace();
+            float fAvailableCollect = bee.GetAvailableSpace();
             
             float flooredCollect = (int)mCollectAvailable;
             mCollectAvailable = mCollectAvailable - flooredCollect;
@@ -90,7 +90,7 @@ public class BeeCollect : BasicState
                 if(nector < flooredCollect)
                 {
                     fAvailableCollect -= nector;
-                    target.AddNector(flower.Type, nector);
+                    bee.AddNector(flower.Type, nector);
                     mTotalNectorCollected += (int)nector;
                     flower.Nector = 0.0f;
                     nector = 0;
@@ -98,7 +98,7 @@ public class BeeCollect : BasicState
                 else
                 {
                     fAvailableCollect = flooredCollect;
-                    target.AddNector(flower.Type, flooredCollect);
+                    bee.AddNector(flower.Type, flooredCollect);
         	        mTotalNectorCollected += (int)flooredCollect;
                     nector -= flooredCollect;
                     flower.Nector = nector;
@@ -106,7 +106,7 @@ public class BeeCollect : BasicState
                 
                 if(pollen < fAvailableCollect)
                 {
-                    target.AddPollen(flower.Type, pollen);
+                    bee.AddPollen(flower.Type, pollen);
                     flower.Pollen = 0.0f;
                     mTotalPollenCollected += (int)pollen;
                     fAvailableCollect -= pollen;
@@ -114,7 +114,7 @@ public class BeeCollect : BasicState
                 }
                 else
                 {
-                    target.AddPollen(flower.Type, fAvailableCollect);
+                    bee.AddPollen(flower.Type, fAvailableCollect);
                     flower.Pollen = pollen - fAvailableCollect;
                     mTotalPollenCollected += (int)fAvailableCollect;
                     fAvailableCollect = 0;
@@ -125,21 +125,21 @@ public class BeeCollect : BasicState
                     if(nector < flooredCollect)
                     {
                         fAvailableCollect -= nector;
-                        target.AddNector(flower.Type, nector);
+                        bee.AddNector(flower.Type, nector);
                         mTotalNectorCollected += (int)nector;
                         flower.Nector = 0.0f;
                         nector = 0;
                     }
                     else
                     {
-                        target.AddNector(flower.Type, fAvailableCollect);
+                        bee.AddNector(flower.Type, fAvailableCollect);
                         flower.Nector = nector - fAvailableCollect;
                         mTotalNectorCollected += (int)fAvailableCollect;
                         fAvailableCollect = 0;
                     }
                 }
                 
-                if(target.GetAvailableSpace() <= 0 || (nector <= 0 && pollen <= 0))
+                if(bee.GetAvailableSpace() <= 0 || (nector <= 0 && pollen <= 0))
                 {
                     mIsDone = true;
                 }
@@ -154,7 +154,7 @@ public class BeeCollect : BasicState
                     
                     if(waterLeft < fAvailableCollect)
                     {
-                        target.AddWater(waterLeft);
+                        bee.AddWater(waterLeft);
                         water.WaterAmount = 0.0f;
                         mTotalWaterCollected += (int)waterLeft;
                         fAvailableCollect -= waterLeft;
@@ -162,13 +162,13 @@ public class BeeCollect : BasicState
                     }
                     else
                     {
-                        target.AddWater(fAvailableCollect);
+                        bee.AddWater(fAvailableCollect);
                         water.WaterAmount = waterLeft - fAvailableCollect;
                         mTotalWaterCollected += (int)fAvailableCollect;
                         fAvailableCollect = 0;
                     }
                     
-                    if(target.GetAvailableSpace() <= 0 || waterLeft <= 0)
+                    if(bee.GetAvailableSpace() <= 0 || waterLeft <= 0)
                     {
                         mIsDone = true;
                     }

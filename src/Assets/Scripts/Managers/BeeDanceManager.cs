@@ -40,8 +40,8 @@ public class BeeDanceManager : MonoBehaviour
 	
 	private static void CreateManagerObject()
 	{
-		GameObject panelManager = new GameObject("BeeDanceManager");
-		mInstance = panelManager.AddComponent<BeeDanceManager>();
+		GameObject managerObject = new GameObject("BeeDanceManager");
+		mInstance = managerObject.AddComponent<BeeDanceManager>();
 	}
 	
 	private static void LoadDances()

@@ -63,19 +63,19 @@ class BeeGuardGlobalState : BasicGlobalState
             if (this.mFollowTarget != null && this.mFollowTarget.IsDefending == true)
             {
                 Bee bee = this.Entity as Bee;
-                BeeDefend targetStateMachine = this.mFollowTarget.SaveData.mStateMachine.CurrentState as BeeDefend;
-                if (targetStateMachine != null)
+                BeeDefend targetDefend = this.mFollowTarget.SaveData.mStateMachine.CurrentState as BeeDefend;
+                if (targetDefend != null)
                 {
                     BeeDefend defend = subState as BeeDefend;
                     if (bee.IsDefending == true && defend != null)
                     {
-                        defend.AddTarget(targetStateMachine.CurrentTarget);
+                        defend.AddTarget(targetDefend.CurrentTarget);
                     }
                     else
                     {
                         bee.IsDefending = true;
                         defend = new BeeDefend(this.Entity);
-                        defend.AddTarget(targetStateMachine.CurrentTarget);
+                        defend.AddTarget(targetDefend.CurrentTarget);
                         this.StateMachine.ChangeCurrentState(defend);
                         subState = defend;
                     }

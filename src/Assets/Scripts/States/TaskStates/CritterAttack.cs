@@ -19,17 +19,17 @@ public class CritterAttack : BasicState
 		mAttackDelay = 10.0F;
 		Entity.SetPositionAndNode(mTarget.CurrentNode);
 
-		SeasonalStats numAttacks = SeasonalStats.SS_NUMBER;
+		SeasonalStats attackStat = SeasonalStats.SS_NUMBER;
 		if ((Entity as Critter).Type == CritterType.CT_BEETLE)
 		{
-			numAttacks = SeasonalStats.SS_NUM_BEETLE_ATTACKS;
+			attackStat = SeasonalStats.SS_NUM_BEETLE_ATTACKS;
 		}
 		else
 		{
-			numAttacks = SeasonalStats.SS_NUM_MITE_ATTACKS;
+			attackStat = SeasonalStats.SS_NUM_MITE_ATTACKS;
 		}
 
-		mTarget.HiveAttack(numAttacks);
+		mTarget.HiveAttack(attackStat);
 	}
 	
 	public override void Update (float elapsed)
