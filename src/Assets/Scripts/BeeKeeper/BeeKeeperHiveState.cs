@@ -96,15 +96,14 @@ public class BeeKeeperHiveState : BasicState
         if( mTarget )
         {
             mCollectAvailable += mCollectRate * elapsed;
-            BeeKeeper bee = Entity as BeeKeeper;
 
             if( mType == BeeKeeperCommandType.bkc_Repair_Hive )
             {
-                bee.Progress.UpdateTexture( mTarget.Health, mTarget.MaxHealth );
+                bk.Progress.UpdateTexture( mTarget.Health, mTarget.MaxHealth );
             }
             else
             {
-                bee.Progress.UpdateTexture( mCollectAvailable, 1.0f );
+                bk.Progress.UpdateTexture( mCollectAvailable, 1.0f );
             }
 
             if( mCollectAvailable >= 1.0f )
