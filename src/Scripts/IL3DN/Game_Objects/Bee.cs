@@ -294,7 +294,7 @@ public class Bee : MapEntity
 
     public float GetNector(FlowerType type)
     {
-        return (float)mBeeData.mNector[(int)type];
+        return mBeeData.mNector[(int)type];
     }
 
     public void SetNector(FlowerType type, float amount)
@@ -309,7 +309,7 @@ public class Bee : MapEntity
 
     public float GetPollen(FlowerType type)
     {
-        return (float)mBeeData.mPollen[(int)type];
+        return mBeeData.mPollen[(int)type];
     }
 
     //returns the total amount of pollen
@@ -335,7 +335,7 @@ public class Bee : MapEntity
 
     public float GetWater()
     {
-        return (float)mBeeData.mWater;
+        return mBeeData.mWater;
     }
 
     public void SetWater(float amount)
