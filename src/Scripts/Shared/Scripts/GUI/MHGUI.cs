@@ -89,7 +89,7 @@ public static class MHGUI
 		button.ChangePosition(rect.x, rect.y);
 		button.Width = rect.width;
 		button.Height = rect.height;
-		button.SetZDepth((float)mDepth);
+		button.SetZDepth(mDepth);
 		return button;
 	}
 	
@@ -108,7 +108,7 @@ public static class MHGUI
 		MHLabel label = obj.AddComponent<MHLabel>();
 		label.SetText(text);
 		label.SetPos(pos);
-		label.SetZDepth((float)mDepth);
+		label.SetZDepth(mDepth);
 		return label;
 	}
 }

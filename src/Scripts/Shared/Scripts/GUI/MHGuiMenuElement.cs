@@ -282,7 +282,7 @@ public class MHGuiMenuElement : Object
 					(mGuiObject as MHLabel).SetPos(pos);	
 					if(mDepth >= 0)
 					{
-						mGuiObject.SetZDepth((float)mDepth);	
+						mGuiObject.SetZDepth(mDepth);	
 					}	
 				}
 				else
@@ -290,7 +290,7 @@ public class MHGuiMenuElement : Object
 					(mGuiObject as MHButton).ChangePosition(pos.x, pos.y);
 					if(mDepth >= 0)
 					{
-						mGuiObject.SetZDepth((float)mDepth);	
+						mGuiObject.SetZDepth(mDepth);	
 					}
 				}
 			}
@@ -391,7 +391,7 @@ public class MHGuiMenuElement : Object
             btn.Visible = false;
 			if(mDepth >= 0)
 			{
-				btn.SetZDepth((float)mDepth);	
+				btn.SetZDepth(mDepth);	
 			}
 			else
 			{
@@ -421,7 +421,7 @@ public class MHGuiMenuElement : Object
 			lbl.MouseEnabled = false;
 			if(mDepth >= 0)
 			{
-				lbl.SetZDepth((float)mDepth);	
+				lbl.SetZDepth(mDepth);	
 			}
 			else
 			{
@@ -445,7 +445,7 @@ public class MHGuiMenuElement : Object
 			btn.AddEventListner(GUIEVENT.GEVT_ON_MOUSE_EXIT, "OnMouseExit");
 			if(mDepth >= 0)
 			{
-				btn.SetZDepth((float)mDepth);	
+				btn.SetZDepth(mDepth);	
 			}
 			else
 			{
