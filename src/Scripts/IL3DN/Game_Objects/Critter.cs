@@ -163,8 +163,6 @@ public class Critter : MapEntity
 	//Finds an appropriate target
 	public Hive ChooseTarget()
 	{
-		int temp = 0;
-		
 		List<Hive> list = null;
 		if(Type == CritterType.CT_BEETLE)
 		{
@@ -180,9 +178,7 @@ public class Critter : MapEntity
 			return null;
 		}
 		
-		temp = UnityEngine.Random.Range(0, list.Count);
-
-		return list[temp];
+		return list[UnityEngine.Random.Range(0, list.Count)];
 	}
 	
 	//sets a critter's inital stats
