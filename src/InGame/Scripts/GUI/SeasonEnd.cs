@@ -91,39 +91,39 @@ public class SeasonEnd : MonoBehaviour
 
 		GUI.Box(new Rect(388,25,504,122), string.Empty, "StatHeading");
 			
-		GUI.Label(new Rect(LABEL_WIDTH, 140, LABEL_WIDTH, LABEL_HEIGHT), "Year: " + mCurrentYear, mStatSkin.GetStyle("StatTextBig"));
-		GUI.Label(new Rect(LABEL_WIDTH + 350, 140, LABEL_WIDTH, LABEL_HEIGHT), "Season: " + mCurrentSeason, mStatSkin.GetStyle("StatTextBig"));
+		GUI.Label(new Rect(LABEL_LEFT, 140, LABEL_WIDTH, LABEL_HEIGHT), "Year: " + mCurrentYear, mStatSkin.GetStyle("StatTextBig"));
+		GUI.Label(new Rect(LABEL_LEFT + 350, 140, LABEL_WIDTH, LABEL_HEIGHT), "Season: " + mCurrentSeason, mStatSkin.GetStyle("StatTextBig"));
 		
-		GUI.Label(new Rect(LABEL_WIDTH, 190, LABEL_WIDTH, LABEL_HEIGHT), "Profit Statistics", mStatSkin.GetStyle("StatTextBig"));
-		GUI.Label(new Rect(LABEL_WIDTH, 220, LABEL_WIDTH, LABEL_HEIGHT), "Pollen Collected: " + mMetrics.GetMetricCount(SeasonalStats.SS_POLLEN_COLLECTED), "StatText");
+		GUI.Label(new Rect(LABEL_LEFT, 190, LABEL_WIDTH, LABEL_HEIGHT), "Profit Statistics", mStatSkin.GetStyle("StatTextBig"));
+		GUI.Label(new Rect(LABEL_LEFT, 220, LABEL_WIDTH, LABEL_HEIGHT), "Pollen Collected: " + mMetrics.GetMetricCount(SeasonalStats.SS_POLLEN_COLLECTED), "StatText");
 		if(InGame.DemoClicked || mCurrentYear > 1 || mCurrentSeason != Season.SPRING)
 		{
-        	GUI.Label(new Rect(LABEL_WIDTH, 250, LABEL_WIDTH, LABEL_HEIGHT), "Honey Collected: " + mMetrics.GetMetricCount(SeasonalStats.SS_HONEY_COLLECTED), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH, 280, LABEL_WIDTH, LABEL_HEIGHT), "Avg. Price Per Honey Jar: " + mAvgHoneyPrice.ToString("c2"), "StatText");
-        	GUI.Label(new Rect(LABEL_WIDTH, 310, LABEL_WIDTH, LABEL_HEIGHT), "Harvest Earnings: " + mMetrics.GetMetricCount(SeasonalStats.SS_HARVEST_MONEY), "StatText");
-        	GUI.Label(new Rect(LABEL_WIDTH, 340, LABEL_WIDTH, LABEL_HEIGHT), "Total Money Earned: " + mTotalMoney.ToString("c2"), "StatText");	
+        	GUI.Label(new Rect(LABEL_LEFT, 250, LABEL_WIDTH, LABEL_HEIGHT), "Honey Collected: " + mMetrics.GetMetricCount(SeasonalStats.SS_HONEY_COLLECTED), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT, 280, LABEL_WIDTH, LABEL_HEIGHT), "Avg. Price Per Honey Jar: " + mAvgHoneyPrice.ToString("c2"), "StatText");
+        	GUI.Label(new Rect(LABEL_LEFT, 310, LABEL_WIDTH, LABEL_HEIGHT), "Harvest Earnings: " + mMetrics.GetMetricCount(SeasonalStats.SS_HARVEST_MONEY), "StatText");
+        	GUI.Label(new Rect(LABEL_LEFT, 340, LABEL_WIDTH, LABEL_HEIGHT), "Total Money Earned: " + mTotalMoney.ToString("c2"), "StatText");	
 		}
 
 		if(InGame.DemoClicked || mCurrentYear > 1 || mCurrentSeason != Season.SPRING)
 		{
-			GUI.Label(new Rect(LABEL_WIDTH + 370, 190, LABEL_WIDTH, LABEL_HEIGHT), "Attack Statistics", mStatSkin.GetStyle("StatTextBig"));
-			GUI.Label(new Rect(LABEL_WIDTH + 370, 220, LABEL_WIDTH, LABEL_HEIGHT), "Bear Attacks: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_WILD_BEAR_ATTACKS), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH + 370, 250, LABEL_WIDTH, LABEL_HEIGHT), "Possum Attacks: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_POSSUM_ATTACKS), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH + 370, 280, LABEL_WIDTH, LABEL_HEIGHT), "Raccoon Attacks: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_RACCOON_ATTACKS), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH + 370, 310, LABEL_WIDTH, LABEL_HEIGHT), "Beetle Invasions: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_BEETLE_ATTACKS), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH + 370, 340, LABEL_WIDTH, LABEL_HEIGHT), "Mite Invasions: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_MITE_ATTACKS), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT + 370, 190, LABEL_WIDTH, LABEL_HEIGHT), "Attack Statistics", mStatSkin.GetStyle("StatTextBig"));
+			GUI.Label(new Rect(LABEL_LEFT + 370, 220, LABEL_WIDTH, LABEL_HEIGHT), "Bear Attacks: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_WILD_BEAR_ATTACKS), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT + 370, 250, LABEL_WIDTH, LABEL_HEIGHT), "Possum Attacks: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_POSSUM_ATTACKS), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT + 370, 280, LABEL_WIDTH, LABEL_HEIGHT), "Raccoon Attacks: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_RACCOON_ATTACKS), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT + 370, 310, LABEL_WIDTH, LABEL_HEIGHT), "Beetle Invasions: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_BEETLE_ATTACKS), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT + 370, 340, LABEL_WIDTH, LABEL_HEIGHT), "Mite Invasions: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_MITE_ATTACKS), "StatText");
 		}
 		
-		GUI.Label(new Rect(LABEL_WIDTH, 380, LABEL_WIDTH, LABEL_HEIGHT), "Bee Statistics", mStatSkin.GetStyle("StatTextBig"));
+		GUI.Label(new Rect(LABEL_LEFT, 380, LABEL_WIDTH, LABEL_HEIGHT), "Bee Statistics", mStatSkin.GetStyle("StatTextBig"));
 		
-		GUI.Label(new Rect(LABEL_WIDTH, 410, LABEL_WIDTH, LABEL_HEIGHT), "Worker Bees Created: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_MADE), "StatText");
+		GUI.Label(new Rect(LABEL_LEFT, 410, LABEL_WIDTH, LABEL_HEIGHT), "Worker Bees Created: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_MADE), "StatText");
 		if(InGame.DemoClicked || mCurrentYear > 1 || mCurrentSeason != Season.SPRING)
 		{
-			GUI.Label(new Rect(LABEL_WIDTH, 440, LABEL_WIDTH, LABEL_HEIGHT), "Worker Bees Died: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH, 470, LABEL_WIDTH, LABEL_HEIGHT), "Guard Bees Created: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_GUARD_BEES_MADE), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH, 500, LABEL_WIDTH, LABEL_HEIGHT), "Guard Bees Died: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_GUARD_BEES_DIED), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH, 530, LABEL_WIDTH, LABEL_HEIGHT), "Queen Bees Created: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_QUEEN_BEES_MADE), "StatText");
-			GUI.Label(new Rect(LABEL_WIDTH, 560, LABEL_WIDTH, LABEL_HEIGHT), "Queen Bees Died: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_QUEEN_BEES_DIED), "StatText");	
+			GUI.Label(new Rect(LABEL_LEFT, 440, LABEL_WIDTH, LABEL_HEIGHT), "Worker Bees Died: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_WORKER_BEES_DIED), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT, 470, LABEL_WIDTH, LABEL_HEIGHT), "Guard Bees Created: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_GUARD_BEES_MADE), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT, 500, LABEL_WIDTH, LABEL_HEIGHT), "Guard Bees Died: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_GUARD_BEES_DIED), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT, 530, LABEL_WIDTH, LABEL_HEIGHT), "Queen Bees Created: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_QUEEN_BEES_MADE), "StatText");
+			GUI.Label(new Rect(LABEL_LEFT, 560, LABEL_WIDTH, LABEL_HEIGHT), "Queen Bees Died: " + mMetrics.GetMetricCount(SeasonalStats.SS_NUM_QUEEN_BEES_DIED), "StatText");	
 		}
 
 		if(GUI.Button(new Rect(BUTTON_LEFT, 600, BUTTON_WIDTH, BUTTON_HEIGHT), "Continue", "StatButton") && !mIsQuitting)
