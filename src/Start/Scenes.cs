@@ -179,7 +179,7 @@ namespace BeeGameStart
 		{
 			GameObject go = new GameObject(name);
 			GameObject bubble = Art(name, go.transform, new Vector3(10, 10, 1));
-			bubble.layer = Physics.IgnoreRaycastLayer;
+			bubble.layer = InGame.IGNORE_RAYCAST_LAYER;
 			bubble.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
 			go.AddComponent<Alert>();
 			return go;
@@ -193,7 +193,7 @@ namespace BeeGameStart
 			GameObject bar = new GameObject("Bar");
 			bar.transform.parent = go.transform;
 			GameObject back = Art(name, bar.transform, new Vector3(30, 4, 1));
-			back.layer = Physics.IgnoreRaycastLayer;
+			back.layer = InGame.IGNORE_RAYCAST_LAYER;
 			back.AddComponent<BoxCollider>().size = new Vector3(30, 4, 1);
 			Art(HealthBar.FILL_NAME, bar.transform, new Vector3(30, 4, 1));
 			bar.AddComponent<HealthBar>();
@@ -258,7 +258,7 @@ namespace BeeGameStart
 
 			// the beekeeper's heading: listed on screen while its renderer is on, never in the way of a click
 			GameObject redDot = Art("RedDot", null, new Vector3(8, 1, 8));
-			redDot.layer = Physics.IgnoreRaycastLayer;
+			redDot.layer = InGame.IGNORE_RAYCAST_LAYER;
 			redDot.AddComponent<BoxCollider>().size = new Vector3(8, 1, 8);
 			Add<RedDot>(redDot, null);
 
