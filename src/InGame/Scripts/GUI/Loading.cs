@@ -57,9 +57,9 @@ public class Loading : MonoBehaviour
 	
 	public static string GetMessageOfLoading()
 	{
-		int mRandomValue = UnityEngine.Random.Range(0, 7);
+		int randomValue = UnityEngine.Random.Range(0, 7);
 		
-		switch (mRandomValue)
+		switch (randomValue)
 		{
 			// Random MOL Messages
 			case 0:
