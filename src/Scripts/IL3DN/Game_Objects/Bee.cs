@@ -22,10 +22,10 @@ public class BeeSaveData : MapEntitySaveData
     {
         mType = BeeType.COUNT;
         mStyle = BeeStyle.NORMAL;
-        mNector = new float[4];
-        mPollen = new float[4];
+        mNector = new float[(int)FlowerType.COUNT];
+        mPollen = new float[(int)FlowerType.COUNT];
 
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)FlowerType.COUNT; ++i)
         {
             mNector[i] = 0.0f;
             mPollen[i] = 0.0f;
@@ -317,7 +317,7 @@ public class Bee : MapEntity
     {
         float totalPollen = 0;
 
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)FlowerType.COUNT; ++i)
             totalPollen += mBeeData.mPollen[i];
 
         return totalPollen;
@@ -352,7 +352,7 @@ public class Bee : MapEntity
     {
         float total = BeeMaxResources;
 
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)FlowerType.COUNT; ++i)
         {
             total -= mBeeData.mNector[i];
             total -= mBeeData.mPollen[i];
