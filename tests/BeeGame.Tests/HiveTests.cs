@@ -5,7 +5,7 @@ using Xunit;
 
 namespace BeeGame.Tests
 {
-	// Hives, bees and the beekeeper (issue: hives, bees and the beekeeper).
+	// Hives, bees and the beekeeper.
 	public class HiveTests
 	{
 		private static BeeKeeper TheBeeKeeper()

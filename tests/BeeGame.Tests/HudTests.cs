@@ -4,7 +4,7 @@ using Xunit;
 
 namespace BeeGame.Tests
 {
-	// The in-game HUD and its buttons (issue: the start, the scenes, the data files and the menus).
+	// The in-game HUD and its buttons.
 	public class HudTests
 	{
 		[Fact]

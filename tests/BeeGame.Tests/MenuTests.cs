@@ -4,7 +4,7 @@ using Xunit;
 
 namespace BeeGame.Tests
 {
-	// Boot, the main menu and its screens (issue: the start, the scenes, the data files and the menus).
+	// Boot, the main menu and its screens.
 	public class MenuTests
 	{
 		private static readonly string[] LoadingMessages = {

@@ -7,8 +7,7 @@ using Xunit;
 
 namespace BeeGame.Tests
 {
-	// The season's end, saving and continuing, the tutorial and its missions, the levels and the minimap (issue:
-	// season end, saving and continuing, tutorial and missions, levels, minimap).
+	// The season's end, saving and continuing, the tutorial and its missions, the levels and the minimap.
 	public class SeasonTests
 	{
 		private static InGame InGameOf() { return Camera.main.GetComponent<InGame>(); }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace BeeGame.Tests
 {
-	// The store, placing what was bought, and using items on hives and animals (issue 5).
+	// The store, placing what was bought, and using items on hives and animals.
 	public class StoreTests
 	{
 		// shelf places of Products.xml's products

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BeeGame.Tests
 {
-	// Threats, defence and weather (issue: threats, defence and weather). The first year's threats come from summer
+	// Threats, defence and weather. The first year's threats come from summer
 	// on, so these tests hand them to the game's own spawners (as InGame.LoadEvent does) in a Free Play spring.
 	public class ThreatTests
 	{
