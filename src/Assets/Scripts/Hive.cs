@@ -574,15 +574,15 @@ public class Hive : MapEntity
 		if (numFactoryBees <= 0) { return; }
 		
 		// generate it based on the number of factory bees, and level of the hive
-		float leftOver = numFactoryBees * 4 * HiveEfficiency;
+		float leftOver = numFactoryBees * (int)ResourceType.COUNT * HiveEfficiency;
 		float splitAmount = numFactoryBees * HiveEfficiency;
 		
-		int numFlowerUsed = 4;
-		bool[] flowerUsed = new bool[4] { true, true, true, true };
+		int numFlowerUsed = (int)ResourceType.COUNT;
+		bool[] flowerUsed = new bool[(int)ResourceType.COUNT] { true, true, true, true };
 		
 		do
 		{
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < (int)ResourceType.COUNT; ++i)
 			{
 				if (!flowerUsed[i]) { continue; }
 				
@@ -696,7 +696,7 @@ public class Hive : MapEntity
     public int GetTotalPollenInt()
     {
             int returnValue = 0;
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < (int)ResourceType.COUNT; ++i)
             {
                     returnValue += (int) mHiveData.mPollenRecived[i];
             }
@@ -708,12 +708,12 @@ public class Hive : MapEntity
 	    if (amount <= 0) { return; }
 	    
 	    int amountLeft = amount;
-	    if (amount >= 4)
+	    if (amount >= (int)ResourceType.COUNT)
 	    {
-		    int evenDispenseAmount = amount / 4;	
-		    amountLeft = amount % 4;
+		    int evenDispenseAmount = amount / (int)ResourceType.COUNT;	
+		    amountLeft = amount % (int)ResourceType.COUNT;
     		
-		    for (int i = 0; i < 4; ++i)
+		    for (int i = 0; i < (int)ResourceType.COUNT; ++i)
 		    {
 			    if (mHiveData.mPollenRecived[i] < evenDispenseAmount)
 			    {
@@ -730,7 +730,7 @@ public class Hive : MapEntity
 	    // don't do needless loop
 	    if (amountLeft <= 0) { return; }
 	    
-	    for (int i = 0; i < 4 && amountLeft > 0; ++i)
+	    for (int i = 0; i < (int)ResourceType.COUNT && amountLeft > 0; ++i)
 	    {
 		    if (mHiveData.mPollenRecived[i] < amountLeft)
 		    {
@@ -769,7 +769,7 @@ public class Hive : MapEntity
     public int GetTotalNectarInt()
     {
             int returnValue = 0;
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < (int)ResourceType.COUNT; ++i)
             {
                     returnValue += (int)mHiveData.mNectarRecived[i];
             }
@@ -781,12 +781,12 @@ public class Hive : MapEntity
 		if (amount <= 0) { return; }
 		
 	    int amountLeft = amount;
-	    if (amount >= 4)
+	    if (amount >= (int)ResourceType.COUNT)
 	    {
-		    int evenDispenseAmount = amount / 4;	
-		    amountLeft = amount % 4;
+		    int evenDispenseAmount = amount / (int)ResourceType.COUNT;	
+		    amountLeft = amount % (int)ResourceType.COUNT;
     		
-		    for (int i = 0; i < 4; ++i)
+		    for (int i = 0; i < (int)ResourceType.COUNT; ++i)
 		    {
 			    if (mHiveData.mNectarRecived[i] < evenDispenseAmount)
 			    {
@@ -803,7 +803,7 @@ public class Hive : MapEntity
 	    // don't do needless loop
 	    if (amountLeft <= 0) { return; }
 	    
-	    for (int i = 0; i < 4 && amountLeft > 0; ++i)
+	    for (int i = 0; i < (int)ResourceType.COUNT && amountLeft > 0; ++i)
 	    {
 		    if (mHiveData.mNectarRecived[i] < amountLeft)
 		    {

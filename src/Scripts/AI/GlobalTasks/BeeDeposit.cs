@@ -113,7 +113,7 @@ public class BeeDeposit : BasicState
                 int i = 0;
                 float amount = 0;
                 FlowerType type = FlowerType.COUNT;
-                for (i = 0; i < 4 && depositAmount > 0.0f; ++i)
+                for (i = 0; i < (int)FlowerType.COUNT && depositAmount > 0.0f; ++i)
                 {
                     type = (FlowerType)i;
                     amount = bee.GetNector(type);

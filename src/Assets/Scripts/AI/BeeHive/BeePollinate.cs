@@ -85,7 +85,7 @@ public class BeePollinate : BasicState
                 int j = 0;
                 float value = 0.0f;
                 FlowerType flower_type = FlowerType.COUNT;
-                for (j = 0; j < 4 && amount > 0.0f; j++)
+                for (j = 0; j < (int)FlowerType.COUNT && amount > 0.0f; j++)
                 {
                     flower_type = (FlowerType)j;
                     value = expBee.GetPollen(flower_type);
