@@ -190,7 +190,7 @@ public class Critter : MapEntity
 		{
 		case CritterType.CT_MITE:
 			Health = 5;
-			Velocity = ATTACK_DELAY;
+			Velocity = 10.0f;
 			QueenDmg = 1;
 			HoneyDamage = 1;
 			HiveDamage = 1;
@@ -198,7 +198,7 @@ public class Critter : MapEntity
 			break;
 		case CritterType.CT_BEETLE:
 			Health = 5;
-			Velocity = ATTACK_DELAY;
+			Velocity = 10.0f;
 			QueenDmg = 1;
 			HoneyDamage = 1;
 			HiveDamage = 1;

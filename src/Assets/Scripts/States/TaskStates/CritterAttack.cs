@@ -16,7 +16,7 @@ public class CritterAttack : BasicState
 
 	public override void Enter ()
 	{
-		mAttackDelay = 10.0F;
+		mAttackDelay = Critter.ATTACK_DELAY;
 		Entity.SetPositionAndNode(mTarget.CurrentNode);
 
 		SeasonalStats attackStat = SeasonalStats.SS_NUMBER;
