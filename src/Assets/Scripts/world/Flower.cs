@@ -7,7 +7,7 @@ public class Flower : MapEntity {
 
 	public const float FLOWER_INCREMENTS = 50.0f;	
 	public const float PCT_INCREMENT = 0.05f;	
-	public const float MAX_ENTITY_TYPES = 2;
+	public const float MAX_FLOWER_STATE = 2;
 
 	public const float STARTING_NECTAR = 500.0f;	
 	public const float STARTING_POLLEN = 500.0f;
@@ -198,7 +198,7 @@ public class Flower : MapEntity {
 	
 	public void SetFlowerGraphic(){
 		// Go through, setting the enabled flag for each state of the flower.
-		for (int curState = 0; curState <= MAX_ENTITY_TYPES; ++curState){
+		for (int curState = 0; curState <= MAX_FLOWER_STATE; ++curState){
 			string stateName = "FlowerState_" + curState;
 			bool enableState = curState == (int)State;
 			
