@@ -145,14 +145,14 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 2;
+		private const int IgnoreRaycastLayerIndex = 2;
 
 		private static List<Collider> LiveColliders(bool raycast)
 		{
 			List<Collider> list = new List<Collider>();
 			foreach (GameObject go in Engine.SceneObjects())
 			{
-				if (!go.active || (raycast && go.layer == IgnoreRaycastLayer))
+				if (!go.active || (raycast && go.layer == IgnoreRaycastLayerIndex))
 				{
 					continue;
 				}
