@@ -20,6 +20,29 @@ namespace BeeGame.Tests
 			return float.Parse(m.Groups[1].Value);
 		}
 
+		// whether the screen point of a bee is the bee's alone: on the screen, under no widget, and farther from the
+		// other bee than two bee colliders
+		private static bool AloneUnderPointer(Game game, Bee bee, Bee other)
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(bee.Position);
+			int x = (int)p.x;
+			int y = (int)(Screen.height - p.y);
+			if (x < 0 || y < 0 || x >= Screen.width || y >= Screen.height
+				|| Vector3.Distance(bee.Position, other.Position) <= 2 * BeeHiveGuardsGlobalState.BEE_NORMAL_COLLIDER_RADIOUS)
+			{
+				return false;
+			}
+			foreach (Match m in Regex.Matches(game.Screen(), "^widget .* (-?[0-9.]+),(-?[0-9.]+),([0-9.]+),([0-9.]+)$", RegexOptions.Multiline))
+			{
+				float left = float.Parse(m.Groups[1].Value), top = float.Parse(m.Groups[2].Value);
+				if (x >= left && x <= left + float.Parse(m.Groups[3].Value) && y >= top && y <= top + float.Parse(m.Groups[4].Value))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
 		// clicks the cells of the dance a dance option shows under its name, last cell first
 		private static void DanceOption(Game game, string option)
 		{
@@ -454,9 +477,9 @@ namespace BeeGame.Tests
 				Assert.Contains("object AlertSwarmInProgress ", game.Screen());
 				Bee bee = hive.GetWorkerBees()[1];
 				Assert.True(bee.IsSwarming && clover.IsSwarming);
-				// a swarming bee stops now and then: click it then
+				// a swarming bee stops now and then: click it then, where only it is under the pointer
 				Vector3 last = Vector3.zero;
-				for (int i = 0; i < 40 && bee.Position != last; i++)
+				for (int i = 0; i < 40 && (bee.Position != last || !AloneUnderPointer(game, bee, clover)); i++)
 				{
 					last = bee.Position;
 					game.Run("frames 4");
